@@ -8,6 +8,7 @@ namespace ZenroNor
     /// Calibration Data
     /// For constructing a Calibration Matrix
     /// </summary>
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.Fields)]
     public sealed class CalibrationData
     {
         /// <summary>
@@ -100,9 +101,8 @@ namespace ZenroNor
         /// </summary>
         public string GetJSONCalibrationBlob()
         {
-            // Json.NET serializes only public members by default, and this class keeps its state
-            // in private fields. The blob holds only what the serializer can reach, so a round
-            // trip through the string constructor depends on the serializer settings.
+            // The class is marked for field serialization, so the blob holds every private value
+            // and the string constructor reads it back.
             return Newtonsoft.Json.JsonConvert.SerializeObject(this);
         }
 

@@ -38,7 +38,7 @@ namespace ZenroNor
                 IdentificationCardTrackThree trackThree = new IdentificationCardTrackThree();
                 trackThree.SetCdsVersion(match.Groups[1].Value);
                 trackThree.SetJurisdictionVersion(match.Groups[2].Value);
-                trackThree.SetPostalCode(match.Groups[3].Value);
+                trackThree.SetPostalCode(match.Groups[3].Value.Trim());
                 trackThree.SetLicenseClass(match.Groups[4].Value.Trim());
                 trackThree.SetRestrictions(match.Groups[5].Value.Trim());
                 trackThree.SetEndorsements(match.Groups[6].Value.Trim());
@@ -49,7 +49,7 @@ namespace ZenroNor
                 trackThree.SetDiscretionaryData(match.Groups[12].Value.Trim());
 
                 char sexCode = match.Groups[7].Value[0];
-                IdentificationSex sex = (sexCode == '1' || sexCode == 'M' ? IdentificationSex.Male : IdentificationSex.Female);
+                IdentificationSex sex = (sexCode == '1' || sexCode == 'M' ? IdentificationSex.MALE : IdentificationSex.FEMALE);
                 trackThree.SetSex(sex);
 
                 return trackThree;

@@ -29,7 +29,7 @@ namespace ZenroNor
             {
                 IdentificationCardTrackTwo trackTwo = new IdentificationCardTrackTwo();
                 trackTwo.SetIssuerNumber(match.Groups[1].Value);
-                trackTwo.SetIdNumber(match.Groups[2].Value);
+                trackTwo.SetIdNumber(match.Groups[2].Value + match.Groups[5].Value);
 
                 int year = 2000 + Int32.Parse(match.Groups[3].Value.Substring(0, 2));
                 int month = Int32.Parse(match.Groups[3].Value.Substring(2));

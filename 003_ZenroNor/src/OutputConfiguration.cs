@@ -94,7 +94,7 @@ namespace ZenroNor
         /// <summary>
         /// Constant for setting OutputConfiguration.OutputReport property that Debug Data Output Report Enable if on.
         /// </summary>
-        public const long OutputConfigurationDebugData = (1 << 31);
+        public const long OutputConfigurationDebugData = (1L << 31);
 
         /// <summary>
         /// Bit set of OUTPUT_REPORT flags, held as long so that bit positions up to 31 fit.

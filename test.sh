@@ -1,0 +1,20 @@
+#!/usr/bin/env bash
+# Builds everything (the C stand-in for the pad's helper included) and runs every test under Mono.
+# Ends with the plain line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")"
+for project in examples/*/*.csproj tests/Tests.csproj; do
+	dotnet build -c Release -nologo -v q "$project" || exit 1
+done
+packages=$(dotnet nuget locals global-packages -l | sed "s/^global-packages: //")
+runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+mono "$runner" tests/bin/Release/net48/Tests.dll -noshadow -parallel none | tee test-output.txt
+status=${PIPESTATUS[0]}
+summary=$(grep -E "Total: [0-9]+" test-output.txt | tail -1)
+total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$summary")
+failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$summary")
+errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$summary")
+skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$summary")
+rm -f test-output.txt
+echo "$((total - failed - skipped)) passed, $((failed + errors)) failed"
+exit "$status"

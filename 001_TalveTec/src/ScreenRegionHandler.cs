@@ -1,5 +1,6 @@
 using log4net;
 using ZenroNor;
+using Region = ZenroNor.Region;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -225,7 +226,7 @@ namespace TalveTec
         private void RegionFactoryReset()
         {
             Device.SetRunMode(0);
-            Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SaveAllChanges);
+            Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SAVE_CHANGES);
             SetRunMode(previousRunMode);
         }
 
@@ -233,7 +234,7 @@ namespace TalveTec
         {
             /* first switch to debug mode */
             Device.SetRunMode(0);
-            Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SaveAllChanges);
+            Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SAVE_CHANGES);
             SetRunMode(previousRunMode);
         }
 

@@ -1,7 +1,6 @@
 using System;
 
 using ZenroNor;
-using ZenroNor.BinaryLib;
 using Newtonsoft.Json;
 
 namespace TalveTec

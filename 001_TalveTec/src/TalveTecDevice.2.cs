@@ -13,6 +13,7 @@ using log4net;
 using Epic.ESignature.Interfaces;
 using Newtonsoft.Json;
 using ZenroNor;
+using Version = ZenroNor.Version;
 
 
 
@@ -289,6 +290,7 @@ namespace TalveTec
                                 deviceCoordinateRange = device.GetCoordinateRange();
                                 deviceHeight = device.GetDisplayInfo().GetHeight();
                                 deviceWidth = device.GetDisplayInfo().GetWidth();
+                                DisplaySize = new SerializedDisplaySize(deviceWidth, deviceHeight);
 
                                 deviceInfo.ModelInfo = device.GetModel();
 
@@ -339,7 +341,7 @@ namespace TalveTec
                                 regionHandler.Parent = this;
 
                                 signatureRange = new SerializedRange(device.GetCoordinateRange());
-                                sigGraphics = new SignatureGraphics(log, desiredWidth, desiredHeight, deviceHeight, deviceHeight, false);
+                                sigGraphics = new SignatureGraphics(log, desiredWidth, desiredHeight, deviceWidth, deviceHeight, false);
 
                             }
                             catch (Exception ex)
@@ -420,7 +422,7 @@ namespace TalveTec
                     //Set region overlays and handle push button related settings
                     desiredHeight = signatureFieldInfo.Height;
                     desiredWidth = signatureFieldInfo.Width;
-                    sigGraphics = new SignatureGraphics(log, desiredWidth, desiredHeight, deviceHeight, deviceHeight, true);
+                    sigGraphics = new SignatureGraphics(log, desiredWidth, desiredHeight, deviceWidth, deviceHeight, true);
 
                     NextEnabled = signatureFieldInfo.NextEnabled;
                     PreviousEnabled = signatureFieldInfo.PreviousEnabled;
@@ -665,8 +667,8 @@ namespace TalveTec
                             {
                                 // A pen-down point that follows a pen-up point (or comes first
                                 // after a clear) starts a new stroke, both in the stroke list and
-                                // in the rendered image. Only pen-down points are stored in
-                                // strokes.
+                                // in the rendered image. The pen-up point that follows ends the
+                                // stroke in strokes.
                                 if (!penWasDown)
                                 {
                                     //Stroke Start Event
@@ -684,6 +686,7 @@ namespace TalveTec
                             else if (penWasDown)
                             {
                                 //Stroke End Event 
+                                strokes[strokes.Count - 1].Add(tc);
                                 queuedPoints = 9999;
 
                             }

@@ -11,7 +11,8 @@
  *     cardreader BITS, regions N, screens N, output REPORTBITS MODE COMPRESSION PACKETS,
  *     peripheral MAGCARDOUTPUT
  *   the script, replayed in order as the host reads input reports:
- *     down X Y | up | press REGION (ButtonDown, ButtonUp, ButtonPress at the region's centre) |
+ *     down X Y | up | press REGION (ButtonDown, ButtonUp, ButtonPress at the region's centre; nothing
+ *     when the region was set invisible or not decoding, or is not on the active screen) |
  *     card FORMAT STATUS1 STATUS2 STATUS3 TRACK1|TRACK2|TRACK3 | adcscan PENDOWN SOURCE XMIN XMAX YMIN YMAX |
  *     adcchannel CHANNEL S1 S2 S3 S4 | debug PENDOWN SOURCE OFFSET XMAX XMIN YMAX YMIN XERR YERR XMAP YMAP REGION |
  *     pause MILLISECONDS
@@ -304,7 +305,17 @@ static long long ms_until(struct timespec t) {
 	return (t.tv_sec - now.tv_sec) * 1000LL + (t.tv_nsec - now.tv_nsec) / 1000000LL;
 }
 
-/* Builds the input report for one script step; returns its length, 0 for a pause. */
+/* A region can be pressed when no stored screen is active, or when the active one lists it. */
+static int on_active_screen(int number) {
+	const unsigned char *screen = feature_len[0x15] > 1 ? screens[features[0x15][1]] : NULL;
+	if (screen == NULL) return 1;
+	for (int i = 0; i < screen[11]; i++)
+		if (screen[12 + i] == number) return 1;
+	return 0;
+}
+
+/* Builds the input report for one script step; returns its length, 0 for a pause or for a press
+   where the pad shows no button: a region set invisible or not decoding, or off the active screen. */
 static int report_for(step *s, unsigned char *r) {
 	int v[12] = { 0 };
 	const char *t = s->text;
@@ -319,6 +330,7 @@ static int report_for(step *s, unsigned char *r) {
 		int number = atoi(t) & 0xFF, x = 0, y = 0;
 		if (regions[number] != NULL) {
 			const unsigned char *g = regions[number];
+			if ((g[3] & 6) != 6 || !on_active_screen(number)) return 0;
 			x = (get16(g + 8) + get16(g + 10)) / 2;
 			y = (get16(g + 12) + get16(g + 14)) / 2;
 		}

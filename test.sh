@@ -7,6 +7,14 @@ for project in examples/*/*.csproj tests/Tests.csproj; do
 	dotnet build -c Release -nologo -v q "$project" || exit 1
 done
 packages=$(dotnet nuget locals global-packages -l | sed "s/^global-packages: //")
+# The plug-ins' dialog needs a display: with none, a virtual one runs for the tests.
+if [ -z "${DISPLAY:-}" ]; then
+	Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+	xvfb=$!
+	trap 'kill $xvfb' EXIT
+	export DISPLAY=:97
+	sleep 1
+fi
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 mono "$runner" tests/bin/Release/net48/Tests.dll -noshadow -parallel none | tee test-output.txt
 status=${PIPESTATUS[0]}

@@ -6,6 +6,7 @@ using ZenroNor;
 using Point=System.Drawing.Point;
 using Rectangle=System.Drawing.Rectangle;
 using Region=ZenroNor.Region;
+using TalveTec;
 
 namespace Obvodex.Epic.Net
 {
@@ -214,12 +215,13 @@ namespace Obvodex.Epic.Net
 		    regionTaint[(int) ButtonRegion.LockScreen] = true;
 		    #endregion
 
-            // All states are reset to Invisible before the buttons are built. SetButtonState only
-            // updates a region when the state changes, so the Enabled calls below do take effect.
+            // Accept and Clear are reset to Invisible and Next and Previous to Invalid before the
+            // buttons are built. SetButtonState only updates a region when the state changes, so
+            // the Enabled and Invisible calls below all take effect.
             buttonStates[Button.Accept] = ButtonState.Invisible;
             buttonStates[Button.Clear] = ButtonState.Invisible;
-            buttonStates[Button.Next] = ButtonState.Invisible;
-            buttonStates[Button.Previous] = ButtonState.Invisible;
+            buttonStates[Button.Next] = ButtonState.Invalid;
+            buttonStates[Button.Previous] = ButtonState.Invalid;
 
 		    #region Buttons
             if (DisplayButtons)

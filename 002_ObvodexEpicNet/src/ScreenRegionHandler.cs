@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Threading;
 using ZenroNor;
 using Region = ZenroNor.Region;
+using TalveTec;
 
 namespace Obvodex.Epic.Net
 {
@@ -253,12 +254,12 @@ namespace Obvodex.Epic.Net
             this.screens[ButtonScreen.BlankScreen] = blank;
             this.screens[ButtonScreen.EpicScreen] = epic;
 
-            // Every button starts invisible, so the SetButtonState calls below count as changes
-            // and add the buttons to the screen.
+            // Accept and Clear start invisible and Next and Previous invalid, so every
+            // SetButtonState call below counts as a change and reaches the regions and the screen.
             buttonStates[Button.Accept] = ButtonState.Invisible;
             buttonStates[Button.Clear] = ButtonState.Invisible;
-            buttonStates[Button.Next] = ButtonState.Invisible;
-            buttonStates[Button.Previous] = ButtonState.Invisible;
+            buttonStates[Button.Next] = ButtonState.Invalid;
+            buttonStates[Button.Previous] = ButtonState.Invalid;
 
             if (this.DisplayButtons)
             {

@@ -9,7 +9,9 @@ using System.Drawing.Drawing2D;
 using System.Timers;
 using System.Windows.Forms;
 using static Obvodex.Epic.Net.RegistryConfig;
-using Button = Obvodex.Epic.Net.SerializedSignature.Button;
+using TalveTec;
+using Button = TalveTec.Button;
+using ButtonState = TalveTec.ButtonState;
 using Coordinate = ZenroNor.Coordinate;
 
 namespace Obvodex.Epic.Net {
@@ -236,7 +238,7 @@ namespace Obvodex.Epic.Net {
 
 		internal void DrawStringOnGraphics(Graphics graphics, int width, int height) {
 			var fontSize = 12.0f * (((float)width) / signature.Width);
-			using (var font = new Font("Sego UI", fontSize, FontStyle.Regular)) {
+			using (var font = new Font("Segoe UI", fontSize, FontStyle.Regular)) {
 				using (var brush = new SolidBrush(Color.Black)) {
 					using (var format = new StringFormat()) {
 						var rect = new RectangleF(0, 0, width, height);

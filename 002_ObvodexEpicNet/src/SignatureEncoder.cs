@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using Newtonsoft.Json;
 using System.IO;
 using static System.Globalization.CultureInfo;
+using TalveTec;
 
 namespace Obvodex.Epic.Net {
 	internal static class SignatureEncoder {

@@ -76,6 +76,12 @@ class Host : IDisposable {
 	static extern void zn_close(int handle);
 
 	/// <summary>
+	/// The firmware pages the attached stand-in pad has taken.
+	/// </summary>
+	[DllImport("libobvodex_zenronor")]
+	public static extern int zn_firmware_pages();
+
+	/// <summary>
 	/// The last feature report of this id that the attached stand-in pad was sent, or null.
 	/// </summary>
 	public static byte[] PadReport(byte id) {

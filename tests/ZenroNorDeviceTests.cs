@@ -160,6 +160,7 @@ public class ZenroNorDeviceTests {
 		Listener listener = new Listener();
 		device.UpdateFirmware(package, listener);
 		Assert.Equal(new object[] { 100.0 / 3, 200.0 / 3, 100.0, "complete" }, listener.Events.ToArray());
+		Assert.Equal(3, Host.zn_firmware_pages());
 		device.Close();
 	}
 

@@ -79,8 +79,7 @@ public class ObvodexTests {
 			Assert.InRange(live.Left - rebuilt.Left, -3, 3);
 			Assert.InRange(live.Right - rebuilt.Right, -3, 3);
 			Assert.Equal(new Size(640, 480), Image(host.Reconstruct(accept.SignatureData.AuthenticationData, 640, 480)).Size);
-			Device pad = DeviceManager.GetAttachedDevices()[0];
-			pad.Open();
+			Device pad = Pad.OpenAttached();
 			Assert.Equal(new[] { 10, 11, 12 }, pad.GetScreen(7).GetRegionIndexes());
 			pad.Close();
 		}
@@ -113,8 +112,7 @@ public class ObvodexTests {
 		using (Host host = Connected(Legacy + Strokes + "press 5\npress 6\npause 300\npress 3\n")) {
 			host.Activate(240, 64);
 			Assert.Equal(UserAction.OkSigned, host.NextAction().UserAction);
-			Device pad = DeviceManager.GetAttachedDevices()[0];
-			pad.Open();
+			Device pad = Pad.OpenAttached();
 			pad.SetRegionIndex(5);
 			Assert.False(pad.GetDeviceRegion().IsVisible());
 			pad.SetRegionIndex(3);

@@ -21,6 +21,13 @@ static class Pad {
 
 	public static Device Open(string text) {
 		Attach(text);
+		return OpenAttached();
+	}
+
+	/// <summary>
+	/// Opens the pad already attached, beside any plug-in that holds it, to read back what it was sent.
+	/// </summary>
+	public static Device OpenAttached() {
 		Device device = DeviceManager.GetAttachedDevices()[0];
 		device.Open();
 		return device;

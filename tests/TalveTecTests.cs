@@ -21,12 +21,6 @@ public class TalveTecTests {
 		return host;
 	}
 
-	static Device Inspect() {
-		Device device = DeviceManager.GetAttachedDevices()[0];
-		device.Open();
-		return device;
-	}
-
 	static Bitmap Image(string base64) {
 		return new Bitmap(new MemoryStream(Convert.FromBase64String(base64)));
 	}
@@ -59,7 +53,7 @@ public class TalveTecTests {
 		using (Host host = Connected(Pad.Colour + Strokes + "press 11\n")) {
 			Assert.Equal("Test Colour", host.Plugin.Info.ModelInfo);
 			Assert.StartsWith("4.1.0 T-1", host.Plugin.Info.VersionInfo);
-			Device pad = Inspect();
+			Device pad = Pad.OpenAttached();
 			Assert.Equal(new[] { 10, 11, 12 }, pad.GetScreen(7).GetRegionIndexes());
 			pad.SetRegionIndex(11);
 			Assert.Equal("Accept", ((RegionButton)pad.GetDeviceRegion()).GetCaption());
@@ -94,7 +88,7 @@ public class TalveTecTests {
 	public void AcceptClearNextAndPreviousGiveTheirActions() {
 		using (Host host = Connected(Pad.Colour + "pause 100\npress 11\n" + Strokes + "press 12\npause 300\npress 11\n"
 				+ Strokes + "press 13\npause 300\npress 14\n")) {
-			Device pad = Inspect();
+			Device pad = Pad.OpenAttached();
 			host.Activate(400, 200, true, true);
 			Assert.Equal(UserAction.OkNotSigned, host.NextAction().UserAction);
 			UserActionEventArgs clear = host.NextAction();
@@ -111,7 +105,7 @@ public class TalveTecTests {
 	[Fact]
 	public void DeactivateLocksThePadUnlessTheRegistrySaysOtherwise() {
 		using (Host host = Connected(Pad.Colour, "ScreenLockMessage", "Wait here", "EnableSigPadLine", 1)) {
-			Device pad = Inspect();
+			Device pad = Pad.OpenAttached();
 			Assert.Equal(new[] { 10, 15, 16, 17, 11, 12 }, pad.GetScreen(7).GetRegionIndexes());
 			pad.Close();
 			host.Activate(400, 200);
@@ -124,7 +118,7 @@ public class TalveTecTests {
 			host.Activate(400, 200);
 		}
 		Assert.Null(Host.LastText());
-		Device after = Inspect();
+		Device after = Pad.OpenAttached();
 		after.SetRegionIndex(11);
 		Assert.IsType<RegionNull>(after.GetDeviceRegion());
 		after.Close();
@@ -135,7 +129,7 @@ public class TalveTecTests {
 		using (Host host = Connected(Pad.Colour, "ForceDeviceReboot", 1, "ForceRebootDelay", 10, "EnableSigPadButtons", 0)) {
 			host.Activate(400, 200, true, true);
 			Assert.NotNull(Host.PadReport(0x0A));
-			Device pad = Inspect();
+			Device pad = Pad.OpenAttached();
 			Assert.Equal(new[] { 10 }, pad.GetScreen(7).GetRegionIndexes());
 			pad.Close();
 		}
@@ -147,7 +141,7 @@ public class TalveTecTests {
 			host.Activate(400, 200);
 			Assert.Equal(UserAction.Clear, host.NextAction().UserAction);
 			Assert.Equal(UserAction.OkSigned, host.NextAction().UserAction);
-			Device pad = Inspect();
+			Device pad = Pad.OpenAttached();
 			pad.SetRegionIndex(3);
 			Assert.Equal("Accept", ((RegionButton)pad.GetDeviceRegion()).GetCaption());
 			pad.Close();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Epic.ESignature.Interfaces;
 using Microsoft.Win32;
@@ -86,6 +87,21 @@ public class ObvodexTests {
 		Assert.Equal(0, Host.PadReport(0x07)[1]);
 		Assert.Equal("Please wait for signature prompt.", Host.LastText());
 		Assert.False(dialog.Visible);
+	}
+
+	[Fact]
+	public void ASecondActivateHearsThePadOnce() {
+		using (Host host = Connected(Pad.Colour + "pause 1000\n" + Strokes + "press 11\npause 300\n")) {
+			int actions = 0;
+			host.Plugin.UserActionHandler += (s, e) => Interlocked.Increment(ref actions);
+			host.Activate(400, 200);
+			host.Activate(400, 200);
+			UserActionEventArgs accept = host.NextAction();
+			Assert.Equal(UserAction.OkSigned, accept.UserAction);
+			Assert.Equal(7, SignatureEncoder.JsonToSignature(accept.SignatureData.AuthenticationData).Points.Count);
+			Thread.Sleep(500);
+			Assert.Equal(1, actions);
+		}
 	}
 
 	[Fact]

@@ -213,7 +213,8 @@ namespace Obvodex.Epic.Net
                     regionHandler.EnableDisplay(true);
                     regionHandler.EnableCapture(true);
                 });
-                if (device != null)
+                // As TalveTec does, a second Activate leaves the running reading thread and its listener alone.
+                if (device != null && (readingThread == null || !readingThread.IsAlive))
                 {
                     device.RegisterInputListener(this);
                     readingThread = new Thread(ReadPad);

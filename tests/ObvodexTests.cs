@@ -171,6 +171,12 @@ public class ObvodexTests {
 		}
 		RegistryConfig.LoadConfiguration();
 		Assert.Equal(new Point(123, 45), RegistryConfig.WindowLocation);
+		using (Host host = Connected(Pad.Colour)) {
+			SignatureDialog dialog = Dialog(host);
+			host.Activate(400, 200);
+			Assert.Equal(new Point(123, 45), OnDialog(dialog, () => dialog.Location));
+			Assert.Equal(123, Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Obvodex Corporation\Epic", "positionX", null));
+		}
 	}
 
 	static SerializedSignature Sample() {

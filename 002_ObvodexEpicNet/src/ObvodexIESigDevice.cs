@@ -65,6 +65,10 @@ namespace Obvodex.Epic.Net
             {
                 dialog = new SignatureDialog(this);
                 IntPtr handle = dialog.Handle;
+                // The saved position is set before the dialog is first shown: under Mono, Show raises a
+                // Move that stores the location the dialog has then.
+                if (RegistryConfig.WindowLocation.HasValue)
+                    dialog.Location = RegistryConfig.WindowLocation.Value;
             }));
         }
 

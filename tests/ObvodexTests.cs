@@ -157,6 +157,14 @@ public class ObvodexTests {
 			Assert.Equal((int)(30 / 240.0 * 65535), json.Points[1].X);
 			Assert.Equal((int)(40 / 64.0 * 65535), json.Points[1].Y);
 			Assert.False(TalveTecTests.Ink(Image(accept.SignatureData.Image)).IsEmpty);
+
+			// A loaded signature ending pen-up, on a range that does not start at 0, takes new strokes after it.
+			SerializedSignature loaded = new SerializedSignature { DisplaySize = new SerializedDisplaySize(240, 64), Range = new SerializedRange(1000, 5095, 2000, 6095) };
+			loaded.Points.Add(new SerializedCoordinate { X = 3000, Y = 4000, PenDown = false });
+			host.Reconstruct(SignatureEncoder.SignatureToJson(loaded), 240, 64);
+			Type(dialog, "~SPad 1|//30,40;.");
+			json = SignatureEncoder.JsonToSignature(host.NextAction().SignatureData.AuthenticationData);
+			Assert.Equal(new[] { 1000 + (int)(30 / 240.0 * 4095), 2000 + (int)(40 / 64.0 * 4095) }, new[] { json.Points.Last().X, json.Points.Last().Y });
 		}
 	}
 

@@ -358,7 +358,7 @@ namespace Obvodex.Epic.Net
                         }
                         using (var slice = SliceImage(cachedImage, clearPos.X + clearPos.Width + 1, clearPos.Y, acceptPos.X - (clearPos.X + clearPos.Width + 1), clearPos.Y + clearPos.Height + 1))
                         {
-                            Device.WriteImage((ushort) (clearPos.X + clearPos.Width + 1), 0, slice, 1);
+                            Device.WriteImage((ushort) (clearPos.X + clearPos.Width + 1), (ushort) clearPos.Y, slice, 1);
                         }
                     }
                 }
@@ -370,7 +370,7 @@ namespace Obvodex.Epic.Net
                     using (var slice = SliceImage(cachedImage, 0, 0, previousPos.X,
                         previousPos.Y + previousPos.Height + 1))
                     {
-                        Device.WriteImage(0, (ushort) previousPos.Y, slice, 1);
+                        Device.WriteImage(0, 0, slice, 1);
                     }
                     using (var slice = SliceImage(cachedImage, (previousPos.X + previousPos.Width + 1), previousPos.Y,
                         (nextPos.X - (previousPos.X + previousPos.Width + 1)),
@@ -396,7 +396,7 @@ namespace Obvodex.Epic.Net
                 // Everything below the button row is written as one strip across the full width.
                 if (GetButtonState(Button.Accept) != ButtonState.Invisible)
                 {
-                    using (var slice = SliceImage(cachedImage, acceptPos.Y, acceptPos.Y + acceptPos.Height + 1, cachedImage.Width, cachedImage.Height - (acceptPos.Y + acceptPos.Height + 1)))
+                    using (var slice = SliceImage(cachedImage, 0, acceptPos.Y + acceptPos.Height + 1, cachedImage.Width, cachedImage.Height - (acceptPos.Y + acceptPos.Height + 1)))
                     {
                         Device.WriteImage(0, (ushort) (acceptPos.Y + acceptPos.Height + 1), slice, 1);
                     }

@@ -263,9 +263,9 @@ namespace Obvodex.Epic.Net {
 			if (lastLocation != null) {
 				Point loc = lastLocation.Value;
 				if (loc.X < left) loc.X = left;
-				else if (loc.X > screenWidth - Width - left) loc.X = screenWidth - Width - left;
+				else if (loc.X > screenWidth - Width + left) loc.X = screenWidth - Width + left;
 				if (loc.Y < top) loc.Y = top;
-				else if (loc.Y > screenHeight - Height - top) loc.Y = screenHeight - Height - top;
+				else if (loc.Y > screenHeight - Height + top) loc.Y = screenHeight - Height + top;
 				Left = loc.X;
 				Top = loc.Y;
 				return;
@@ -277,7 +277,7 @@ namespace Obvodex.Epic.Net {
 					Left = loc.Left;
 					Top = loc.Top - Height;
 					return;
-				} else if ((screenWidth - left - loc.Right) > Width) {
+				} else if ((screenWidth + left - loc.Right) > Width) {
 					Left = loc.Right;
 					Top = loc.Top;
 					return;
@@ -285,12 +285,12 @@ namespace Obvodex.Epic.Net {
 					Left = loc.Left - Width;
 					Top = loc.Top;
 					return;
-				} else if ((screenHeight - top - loc.Bottom) > Height) {
+				} else if ((screenHeight + top - loc.Bottom) > Height) {
 					Left = loc.Left;
 					Top = loc.Bottom;
 					return;
 				}
-				var x = screenWidth - left - loc.Right;
+				var x = screenWidth + left - loc.Right;
 				Left = loc.Right - (Width - x);
 				Top = loc.Top;
 			}
@@ -363,14 +363,14 @@ namespace Obvodex.Epic.Net {
 		}
 
 		void IEasyScriptEventListener.ReceiveCoordinate(EasyScriptAPI.Coordinate coordinate) {
-			int x = (int)((coordinate.X / 240.0) * (Range.XMax - Range.XMin)) - Range.XMin;
-			int y = (int)((coordinate.Y / 64.0) * (Range.YMax - Range.YMin)) - Range.YMin;
+			int x = (int)((coordinate.X / 240.0) * (Range.XMax - Range.XMin)) + Range.XMin;
+			int y = (int)((coordinate.Y / 64.0) * (Range.YMax - Range.YMin)) + Range.YMin;
 			var c = new Coordinate(true, false, x, y);
 			AddCoordinate(c);
 		}
 
 		void IEasyScriptEventListener.NewStroke() {
-			if (strokes.Count > 0) { //Replace the last point as non-stroke
+			if (strokes.Count > 0 && strokes[strokes.Count - 1].Count > 0) { //Replace the last point as non-stroke
 				var lastStroke = strokes[strokes.Count - 1];
 				var lastPoint = lastStroke[lastStroke.Count - 1];
 				lastStroke.RemoveAt(lastStroke.Count - 1);

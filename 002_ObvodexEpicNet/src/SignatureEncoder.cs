@@ -175,9 +175,10 @@ namespace Obvodex.Epic.Net {
 		}
 
 		internal static byte[] Encrypt(byte[] key, byte[] input) {
-			var rng = RandomNumberGenerator.Create();
 			var iv = new byte[8];
-			rng.GetBytes(iv);
+			using (var rng = RandomNumberGenerator.Create()) {
+				rng.GetBytes(iv);
+			}
 			return Encrypt(key, iv, input);
 		}
 

@@ -46,6 +46,11 @@ public class ZenroNorModelTests {
 		Assert.Equal("43210", card.GetTrackThree().GetPostalCode());
 		Assert.Equal(IdentificationSex.MALE, card.GetTrackThree().GetSex());
 		Assert.Null(new MagneticCardSwipe(MagneticCardSwipe.CardFormatFinancial, 0, 0, 0, "x", "y", "z").ParseAsIdentificationCard());
+		// An expiry month of 77 (a card that does not expire) is no month: track two is not decoded.
+		IdentificationCard lasting = new MagneticCardSwipe(MagneticCardSwipe.CardFormatIdentity, 0, 0, 0,
+			"%OHCOLUMBUS^DOE$JANE$Q^123 MAIN ST^?", ";6360231234567890123=277719800101456?", "").ParseAsIdentificationCard();
+		Assert.Equal("JANE", lasting.GetTrackOne().GetFirstName());
+		Assert.Null(lasting.GetTrackTwo());
 	}
 
 	[Fact]

@@ -46,7 +46,7 @@ namespace ZenroNor {
             if (compressedRawData.Length != inStreamLength) {
                 StringBuilder msg = new StringBuilder();
                 msg.Append("Problem reading firmware stream. Did not receive all data. ");
-                msg.Append("Expected: ").Append(inStream.Length).Append(" bytes. ");
+                msg.Append("Expected: ").Append(inStreamLength).Append(" bytes. ");
                 msg.Append("Received: ").Append(compressedRawData.Length).Append(" bytes.");
                 throw new STException(msg.ToString());
             }
@@ -90,7 +90,7 @@ namespace ZenroNor {
             if (rsa != null) {
                 // Verify signature on firmware data...
                 Byte[] firmwareDataHash;
-                Byte[] firmwareDataBytes = new byte[sigBegin];
+                Byte[] firmwareDataBytes = new byte[Encoding.UTF8.GetByteCount(fwData)];
                 Array.Copy(rawData, firmwareDataBytes, firmwareDataBytes.Length);
                 firmwareDataHash = MD5.Create().ComputeHash(firmwareDataBytes, 0, firmwareDataBytes.Length);
 

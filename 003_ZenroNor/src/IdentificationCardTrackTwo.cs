@@ -33,6 +33,11 @@ namespace ZenroNor
 
                 int year = 2000 + Int32.Parse(match.Groups[3].Value.Substring(0, 2));
                 int month = Int32.Parse(match.Groups[3].Value.Substring(2));
+                // A month outside 1 to 12, such as a card's code for no expiry, is no date to decode.
+                if (month < 1 || month > 12)
+                {
+                    return null;
+                }
                 DateTime tempDate = new DateTime(year, month, 1, 0, 0, 0, 0);
 
                 // Go to first day of next month, then subtract 1 millisecond to get last day

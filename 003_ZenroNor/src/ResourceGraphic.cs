@@ -20,15 +20,13 @@ namespace ZenroNor
 
         /// <summary>
         /// The image is decoded from the bytes first, so bad data throws before any field is set. A
-        /// null array throws as well.
+        /// null array throws as well. The image reads from its stream for as long as it lives, so
+        /// the stream is left open with it.
         /// </summary>
         public ResourceGraphic(int resourceNumber, byte[] data)
             : base(resourceNumber)
         {
-            using(MemoryStream ms = new MemoryStream(data, 0, data.Length))
-            {
-                this.graphic = Image.FromStream(ms);
-            }
+            this.graphic = Image.FromStream(new MemoryStream(data, 0, data.Length));
             this.data = data;
         }
 
@@ -86,16 +84,13 @@ namespace ZenroNor
 
         /// <summary>
         /// data is assigned before decoding, so if decoding throws, data and graphic no longer
-        /// describe the same image.
+        /// describe the same image. As in the constructor, the image keeps its stream open.
         /// </summary>
         public void SetData(byte[] data)
         {
             this.data = data;
 
-            using(MemoryStream ms = new MemoryStream(data, 0, data.Length))
-            {
-                this.graphic = Image.FromStream(ms);
-            }
+            this.graphic = Image.FromStream(new MemoryStream(data, 0, data.Length));
         }
     }
 }

@@ -70,6 +70,7 @@ namespace ZenroNor
 		{
 			sigStrokes.Clear();
 			bitmap = null;
+			graphics?.Dispose();
 			graphics = null;
 			previousStroke = 0;
 			previousCoordinate = 0;
@@ -96,6 +97,7 @@ namespace ZenroNor
             if (width != lastWidth || height != lastHeight || lineThickness != lastLineThickness || !foreColor.Equals(lastForeColor) || !backColor.Equals(lastBackColor))
             {
                 bitmap = null;
+                graphics?.Dispose();
                 graphics = null;
                 previousCoordinate = 0;
                 previousStroke = 0;
@@ -112,7 +114,10 @@ namespace ZenroNor
 				graphics = Graphics.FromImage(bitmap);
 				graphics.SmoothingMode = SmoothingMode.AntiAlias;
 				GraphicsUnit gu = GraphicsUnit.Pixel;
-				graphics.FillRectangle(new SolidBrush(backColor), bitmap.GetBounds(ref gu));
+				using (SolidBrush brush = new SolidBrush(backColor))
+				{
+					graphics.FillRectangle(brush, bitmap.GetBounds(ref gu));
+				}
 			}
 			
             System.Drawing.Pen p = new System.Drawing.Pen(foreColor, lineThickness);
@@ -145,6 +150,7 @@ namespace ZenroNor
 				// the next call, because more points may have been added to it since.
 				previousStroke = currStroke;
 			}
+			p.Dispose();
 			// This is the cached bitmap itself, so later calls draw onto it and Dispose releases
 			// it.
 			return bitmap;

@@ -38,6 +38,7 @@ class Host : IDisposable {
 
 	public ConnectionState Connect() {
 		DeviceStatus status;
+		settled.Reset();
 		Plugin.Connect(out status);
 		Assert.True(settled.Wait(10000), "the plug-in never settled its connection");
 		return Plugin.Status.ConnectionState;

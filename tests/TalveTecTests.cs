@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Epic.ESignature.Interfaces;
 using TalveTec;
 using Xunit;
@@ -74,6 +75,8 @@ public class TalveTecTests {
 
 			// The live image is laid out for the pad's own shape, as its reconstruction is.
 			Rectangle live = Ink(signed), same = Ink(Image(host.Reconstruct(accept.SignatureData.AuthenticationData, 300, 300)));
+			// The strokes span as far down as across; on the 4:3 pad they are drawn 3/4 as tall as wide.
+			Assert.InRange((double)live.Height / live.Width, 0.7, 0.8);
 			Assert.InRange(live.Top - same.Top, -3, 3);
 			Assert.InRange(live.Bottom - same.Bottom, -3, 3);
 			Bitmap rebuilt = Image(host.Reconstruct(accept.SignatureData.AuthenticationData, 800, 400));
@@ -81,7 +84,36 @@ public class TalveTecTests {
 			Assert.False(Ink(rebuilt).IsEmpty);
 			// The two strokes are drawn apart: nothing joins the end of the first to the start of the second.
 			Assert.True(rebuilt.GetPixel(400, 250).GetBrightness() > 0.5);
+			// A signature drawn afresh can still be drawn on, and then disposed.
+			using (SignatureGraphics graphics = new SignatureGraphics(log4net.LogManager.GetLogger(typeof(TalveTecTests)), 100, 100, 320, 240, true)) {
+				graphics.DrawSignatureFromScratch(TalveTecDevice.ConvertCoordinates(json.Points), json.Range);
+				graphics.AddToStroke(new Coordinate(true, false, 4000, 4000), json.Range);
+			}
 		}
+	}
+
+	[Fact]
+	public void AfterADisconnectWhileActiveTheNextConnectSignsAgain() {
+		using (Host host = Connected(Pad.Colour + "pause 2000\n" + Strokes + "press 11\n")) {
+			host.Activate(400, 200);
+			DeviceStatus status;
+			host.Plugin.Disconnect(out status);
+			Assert.Equal(ConnectionState.Connected, host.Connect());
+			host.Activate(400, 200);
+			Assert.Equal(UserAction.OkSigned, host.NextAction().UserAction);
+		}
+	}
+
+	[Fact]
+	public void DestroyRightAfterConnectReturns() {
+		Host.Settings();
+		Pad.Attach(Pad.Colour);
+		TalveTecDevice plugin = new TalveTecDevice();
+		Assert.True(Task.Run(() => {
+			DeviceStatus status;
+			plugin.Connect(out status);
+			plugin.Destroy();
+		}).Wait(10000), "Destroy waited for the connecting thread forever");
 	}
 
 	[Fact]

@@ -170,6 +170,10 @@ namespace TalveTec
 
         public void Destroy()
         {
+            // The connecting thread takes activateLock itself, so it is waited for before the lock
+            // is taken here.
+            if (connectingThread != null)
+                connectingThread.Join();
             lock (activateLock)
             {
                 try
@@ -193,12 +197,10 @@ namespace TalveTec
                         }
                         device = null;
                     }
-                    // The worker threads are joined after the device is closed, because the
-                    // reading thread only leaves Read once the device is closed.
+                    // The reading thread is joined after the device is closed, because it only
+                    // leaves Read once the device is closed.
                     if (readingThread != null)
                         readingThread.Join();
-                    if (connectingThread != null)
-                        connectingThread.Join();
                     _currentConnectionState = ConnectionState.None;
                     DeviceManager.Destroy();
                     log.Info("=>Destroyed() " + myguid);
@@ -392,6 +394,13 @@ namespace TalveTec
                     }
                     device = null;
                 }
+                // The reading thread ends with the closed pad, so the next Connect and Activate
+                // register the listener and read again. It may be this thread, when the host
+                // disconnects from the status event of a pad that went away.
+                if (readingThread != null && readingThread != Thread.CurrentThread)
+                    readingThread.Join();
+                readingThread = null;
+                activeDevice = false;
                 _currentConnectionState = ConnectionState.None;
             }
             // Device info goes back to its placeholder values, so any model and firmware data from
@@ -422,6 +431,7 @@ namespace TalveTec
                     //Set region overlays and handle push button related settings
                     desiredHeight = signatureFieldInfo.Height;
                     desiredWidth = signatureFieldInfo.Width;
+                    sigGraphics.Dispose();
                     sigGraphics = new SignatureGraphics(log, desiredWidth, desiredHeight, deviceWidth, deviceHeight, true);
 
                     NextEnabled = signatureFieldInfo.NextEnabled;
@@ -494,6 +504,7 @@ namespace TalveTec
                 log.Info("=>Activate exception() " + myguid);
                 log.Error(ex.ToString());
                 deviceStatus = Status;
+                return false;
             }
             log.Info("=>Activate() ret");
             return true;
@@ -532,7 +543,7 @@ namespace TalveTec
                     log.Info("=>Deactivate() lock acquired");
                     // The listener is unregistered first so no new coordinates are queued while
                     // the canvas and device are reset.
-                    device.UnregisterInputListener(this);
+                    device?.UnregisterInputListener(this);
                     deviceStatus = Status;
 
                     //Reset canvas and necessary variables

@@ -136,6 +136,7 @@ namespace TalveTec {
 		public virtual void UpdateImageCache() {
 			if (cachedImage != null) {
 				cachedImage.Dispose();
+				cachedImage = null;
 			}
 			// Null strings become empty here because ShowCachedSignature reads their Length
 			// without a null check.
@@ -273,7 +274,7 @@ namespace TalveTec {
 
 							using (var top = SliceImage(cachedImage, cancelPosition.X + cancelPosition.Width + 1, cancelPosition.Y, acceptPosition.X - (cancelPosition.X + cancelPosition.Width + 1), cancelPosition.Y + cancelPosition.Height + 1))
 							{
-								Device.WriteImage((ushort)(cancelPosition.X + cancelPosition.Width + 1), 0, top, 1);
+								Device.WriteImage((ushort)(cancelPosition.X + cancelPosition.Width + 1), (ushort)cancelPosition.Y, top, 1);
 							}
 						}
 					}
@@ -286,7 +287,7 @@ namespace TalveTec {
 
 						using (var top = SliceImage(cachedImage, 0, 0, prevPosition.X, prevPosition.Y + prevPosition.Height + 1))
 						{
-							Device.WriteImage(0, (ushort)prevPosition.Y, top, 1);
+							Device.WriteImage(0, 0, top, 1);
 						}
 
 						using (var top = SliceImage(cachedImage, prevPosition.X + prevPosition.Width + 1, prevPosition.Y, nextPosition.X - (prevPosition.X + prevPosition.Width + 1), prevPosition.Y + prevPosition.Height + 1))
@@ -309,7 +310,7 @@ namespace TalveTec {
 					// The part below the button row is only restored while Accept is shown.
 					if (GetButtonState(Button.Accept) != ButtonState.Invisible)
 					{
-						using (var bottom = SliceImage(cachedImage, acceptPosition.Y, acceptPosition.Y + acceptPosition.Height + 1, cachedImage.Width, cachedImage.Height - (acceptPosition.Y + acceptPosition.Height + 1)))
+						using (var bottom = SliceImage(cachedImage, 0, acceptPosition.Y + acceptPosition.Height + 1, cachedImage.Width, cachedImage.Height - (acceptPosition.Y + acceptPosition.Height + 1)))
 						{
 							Device.WriteImage(0, (ushort)(acceptPosition.Y + acceptPosition.Height + 1), bottom, 1);
 						}
@@ -412,8 +413,10 @@ namespace TalveTec {
 		internal void DrawSignatureFromScratch(List<List<Coordinate>> strokes, SerializedRange signatureRange) {
 			log.Info("=>DrawSignatureFromScratch()");
 			// This replaces the graphics field, which Line and SinglePoint draw through, so the
-			// strokes land on the bitmap just cleared here.
-			using (graphics = System.Drawing.Graphics.FromImage(bitmap)) {
+			// strokes land on the bitmap just cleared here. The replaced one is disposed; the new
+			// one stays for later drawing and for Dispose.
+			using (var previous = graphics) {
+				graphics = System.Drawing.Graphics.FromImage(bitmap);
 
 				graphics.Clear(Color.White);
 				using (var bPen = new Pen(Color.Black, 2f)) {
@@ -486,9 +489,9 @@ namespace TalveTec {
 		}
 
 		/// <summary>
-		/// With a range, [XMin, XMax] maps onto [0, width] and [YMin, YMax] onto [0, height].
-		/// Without one, raw coordinates are taken as 0..65535. Example: x = 32767 with width 400
-		/// and offsetX 0 gives about 200.
+		/// With a range, [XMin, XMax] maps onto [offsetX, width] and [YMin, YMax] onto [offsetY,
+		/// height], the part the pad's shape fills. Without one, raw coordinates are taken as
+		/// 0..65535. Example: x = 32767 with width 400 and offsetX 0 gives about 200.
 		/// </summary>
 		private PointF ScaleCoordinate(int x, int y, int width, int height, int offsetX, int offsetY, SerializedRange signatureRange) {
 			log.Debug( "=>ScaleCoordinate()");
@@ -497,13 +500,13 @@ namespace TalveTec {
 
 			if (signatureRange != null) {
 				
-				point.X = (((float)x - (float)signatureRange.XMin) / (signatureRange.XMax - signatureRange.XMin) * (float)(width)) + (float)(offsetX);
-				point.Y = (((float)y - (float)signatureRange.YMin) / (signatureRange.YMax - signatureRange.YMin) * (float)(height)) + (float)(offsetY);
+				point.X = (((float)x - (float)signatureRange.XMin) / (signatureRange.XMax - signatureRange.XMin) * (float)(width - offsetX)) + (float)(offsetX);
+				point.Y = (((float)y - (float)signatureRange.YMin) / (signatureRange.YMax - signatureRange.YMin) * (float)(height - offsetY)) + (float)(offsetY);
 
 
 			} else {
-				point.X = (((float)x / 65535) * (float)(width)) + (float)(offsetX);
-				point.Y = (((float)y / 65535) * (float)(height)) + (float)(offsetY);
+				point.X = (((float)x / 65535) * (float)(width - offsetX)) + (float)(offsetX);
+				point.Y = (((float)y / 65535) * (float)(height - offsetY)) + (float)(offsetY);
 			}
 			log.Debug("=>ScaleCoordinate() -> return point;");
 			return point;

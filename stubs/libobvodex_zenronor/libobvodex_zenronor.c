@@ -1,7 +1,7 @@
 /*
  * Stand-in for the pad maker's native HID helper library (libobvodex_zenronor) and for the USB
  * signature pad behind it. Neither can be had here, so this small library answers as one pad
- * would. It follows the wire layout written down at the top of 003_ZenroNor/src/Device.cs.
+ * would. It follows the wire layout written down at the top of ZenroNor/src/Device.cs.
  *
  * The pad is described by a plain text pad file whose path the environment variable ZENRONOR_PAD
  * names. No variable or no file: no pad attached. The pad counts as attached while the file exists.

@@ -34,9 +34,9 @@ namespace ZenroNor {
 		/// </summary>
 		public bool FirmwareBefore(int major, int minor, int release) {
 			int major2, minor2, release2;
-			major2 = ToBCD((byte)firmwareVersionMajor);
-			minor2 = ToBCD((byte)firmwareVersionMinor);
-			release2 = ToBCD((byte)firmwareVersionRelease);
+			major2 = FromBCD((byte)firmwareVersionMajor);
+			minor2 = FromBCD((byte)firmwareVersionMinor);
+			release2 = FromBCD((byte)firmwareVersionRelease);
 			if (major > major2) {
 				return true;
 			}
@@ -56,7 +56,7 @@ namespace ZenroNor {
 		/// compared as decimals.
 		/// </summary>
 		public bool FirmwareBefore(Version version) {
-			return FirmwareBefore(ToBCD((byte)version.GetFirmwareVersionMajor()), ToBCD((byte)version.GetFirmwareVersionMinor()), ToBCD((byte)version.GetFirmwareVersionRelease()));
+			return FirmwareBefore(FromBCD((byte)version.GetFirmwareVersionMajor()), FromBCD((byte)version.GetFirmwareVersionMinor()), FromBCD((byte)version.GetFirmwareVersionRelease()));
 		}
 
 		/// <summary>
@@ -64,9 +64,9 @@ namespace ZenroNor {
 		/// </summary>
 		public bool FirmwareAfter(int major, int minor, int release) {
 			int major2, minor2, release2;
-			major2 = ToBCD((byte)firmwareVersionMajor);
-			minor2 = ToBCD((byte)firmwareVersionMinor);
-			release2 = ToBCD((byte)firmwareVersionRelease);
+			major2 = FromBCD((byte)firmwareVersionMajor);
+			minor2 = FromBCD((byte)firmwareVersionMinor);
+			release2 = FromBCD((byte)firmwareVersionRelease);
 			if (major < major2) {
 				return true;
 			}
@@ -82,11 +82,11 @@ namespace ZenroNor {
 		}
 
 		public bool FirmwareAfter(Version version) {
-			return FirmwareAfter(ToBCD((byte)version.GetFirmwareVersionMajor()), ToBCD((byte)version.GetFirmwareVersionMinor()), ToBCD((byte)version.GetFirmwareVersionRelease()));
+			return FirmwareAfter(FromBCD((byte)version.GetFirmwareVersionMajor()), FromBCD((byte)version.GetFirmwareVersionMinor()), FromBCD((byte)version.GetFirmwareVersionRelease()));
 		}
 
 		public bool FirmwareEquals(Version version) {
-			return FirmwareEquals(ToBCD((byte)version.GetFirmwareVersionMajor()), ToBCD((byte)version.GetFirmwareVersionMinor()), ToBCD((byte)version.GetFirmwareVersionRelease()));
+			return FirmwareEquals(FromBCD((byte)version.GetFirmwareVersionMajor()), FromBCD((byte)version.GetFirmwareVersionMinor()), FromBCD((byte)version.GetFirmwareVersionRelease()));
 		}
 
 		/// <summary>
@@ -95,9 +95,9 @@ namespace ZenroNor {
 		public bool FirmwareEquals(int major, int minor, int release) {
 			int major2, minor2, release2;
 
-			major2 = ToBCD((byte)firmwareVersionMajor);
-			minor2 = ToBCD((byte)firmwareVersionMinor);
-			release2 = ToBCD((byte)firmwareVersionRelease);
+			major2 = FromBCD((byte)firmwareVersionMajor);
+			minor2 = FromBCD((byte)firmwareVersionMinor);
+			release2 = FromBCD((byte)firmwareVersionRelease);
 
 			return major == major2 && minor == minor2 && release == release2;
 		}
@@ -169,15 +169,15 @@ namespace ZenroNor {
 		}
 
 		/// <summary>
-		/// Despite its name, this turns a packed byte into decimal. Example: 0x25 gives 2 * 10 + 5
-		/// = 25. Digits above 9 give values that are not decimals.
+		/// Turns a packed byte into decimal. Example: 0x25 gives 2 * 10 + 5 = 25. Digits above 9
+		/// give values that are not decimals.
 		/// </summary>
-		private static int ToBCD(byte dec) {
-			return (0 + (((dec >> 4) & 0x0F) * 10) + (dec & 0x0F));
+		private static int FromBCD(byte bcd) {
+			return (((bcd >> 4) & 0x0F) * 10) + (bcd & 0x0F);
 		}
 
-		private static int FromBCD(byte bcd) {
-			return (0 + ((bcd / 10) << 4) + ((bcd % 10)));
+		private static int ToBCD(byte dec) {
+			return ((dec / 10) << 4) + (dec % 10);
 		}
 	}
 

@@ -87,7 +87,7 @@ namespace ZenroNor
         /// </summary>
         public void SetHorizontalJustification(ResourceInfo.Justification horizontalJustification)
         {
-            if (horizontalJustification == 0 || horizontalJustification == ResourceInfo.Justification.RIGHT 
+            if (horizontalJustification == ResourceInfo.Justification.LEFT || horizontalJustification == ResourceInfo.Justification.RIGHT 
                 || horizontalJustification == ResourceInfo.Justification.CENTER)
             {
                 this.horizontalJustification = horizontalJustification;
@@ -105,8 +105,7 @@ namespace ZenroNor
 
         public void SetVerticalJustification(ResourceInfo.Justification verticalJustification)
         {
-            // RIGHT has the same value as BOTTOM (1), so this accepts exactly 0, 1 and 8.
-            if (verticalJustification == 0 || verticalJustification == ResourceInfo.Justification.RIGHT 
+            if (verticalJustification == ResourceInfo.Justification.TOP || verticalJustification == ResourceInfo.Justification.BOTTOM 
                 || verticalJustification == ResourceInfo.Justification.CENTER)
             {
                 this.verticalJustification = verticalJustification;

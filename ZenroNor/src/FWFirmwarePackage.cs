@@ -41,7 +41,7 @@ namespace ZenroNor {
             Byte[] compressedRawData;
             int inStreamLength = (int)inStream.Length;
             using (BinaryReader br = new BinaryReader(inStream)) {
-                compressedRawData = br.ReadBytes((int)inStream.Length);
+                compressedRawData = br.ReadBytes(inStreamLength);
             }
             if (compressedRawData.Length != inStreamLength) {
                 StringBuilder msg = new StringBuilder();

@@ -38,12 +38,9 @@ namespace ZenroNor
                 {
                     return null;
                 }
-                DateTime tempDate = new DateTime(year, month, 1, 0, 0, 0, 0);
-
                 // Go to first day of next month, then subtract 1 millisecond to get last day
                 // of current month at --> 11:59:59 PM
-                DateTime tempDateNextMonth = tempDate.AddMonths(1);
-                trackTwo.SetExpiration(tempDateNextMonth.AddMilliseconds(-1));
+                trackTwo.SetExpiration(new DateTime(year, month, 1, 0, 0, 0, 0).AddMonths(1).AddMilliseconds(-1));
 
                 int birthYear = Int32.Parse(match.Groups[4].Value.Substring(0, 4));
                 int birthMonth = Int32.Parse(match.Groups[4].Value.Substring(4, 2));

@@ -144,8 +144,7 @@ namespace ZenroNor
         public const int CoordinateSupportsThrottling = 0x08;
 
         /// <summary>
-        /// coordinateModes is filled from the constructor parameter named reserved1; read it with
-        /// the CoordinateSupports* bit constants.
+        /// Read coordinateModes with the CoordinateSupports* bit constants.
         /// </summary>
         private int supportedReports;
         private int coordinateModes;
@@ -180,13 +179,12 @@ namespace ZenroNor
 
         /// <summary>
         /// Thirty positional parameters in a fixed order, so callers must pass them in exactly this
-        /// sequence. reserved1 goes to coordinateModes and is not kept as a field of its own.
+        /// sequence.
         /// </summary>
-        public Capabilities(int supportedReports, int reserved1, int displayId, int brightnessLevels, int contrastLevels, int colorDepth, int displayWidth, int displayHeight, int digitizerWidth, int digitizerHeight, int coordinateXMin, int coordinateXMax, int coordinateYMin, int coordinateYMax, int calibrationXMin, int calibrationXMax, int calibrationYMin, int calibrationYMax, int reserved4, int reserved5, int cardReader, int reserved6, int reserved7,bool supportsScreensResources, int reserved9, int reserved10, int reserved11, int reserved12, int reserved13, int reserved14)
+        public Capabilities(int supportedReports, int coordinateModes, int displayId, int brightnessLevels, int contrastLevels, int colorDepth, int displayWidth, int displayHeight, int digitizerWidth, int digitizerHeight, int coordinateXMin, int coordinateXMax, int coordinateYMin, int coordinateYMax, int calibrationXMin, int calibrationXMax, int calibrationYMin, int calibrationYMax, int reserved4, int reserved5, int cardReader, int reserved6, int reserved7,bool supportsScreensResources, int reserved9, int reserved10, int reserved11, int reserved12, int reserved13, int reserved14)
         {
             this.supportedReports = supportedReports;
-            // The value passed as reserved1 is what GetCoordinateModes returns.
-            this.coordinateModes = reserved1;
+            this.coordinateModes = coordinateModes;
             this.displayId = displayId;
             this.brightnessLevels = brightnessLevels;
             this.contrastLevels = contrastLevels;

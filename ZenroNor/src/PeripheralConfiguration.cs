@@ -74,7 +74,7 @@ namespace ZenroNor
             StringBuilder sb = new StringBuilder();
             sb.Append("Peripheral Configuration:\n");
             sb.Append("           magCardOutput: ");
-            sb.Append(getOutputs()).Append('\n');
+            sb.Append(GetOutputs()).Append('\n');
             sb.Append("           saveAsDefault: ").Append(GetSaveAsDefault()).Append('\n');
             sb.Append("     loadFactorySettings: ").Append(GetLoadFactorySettings()).Append('\n');
             return sb.ToString();
@@ -84,15 +84,15 @@ namespace ZenroNor
         /// Builds a readable list of the enabled mag card outputs. It returns an empty string when
         /// neither bit 0 nor bit 2 is set.
         /// </summary>
-        private String getOutputs()
+        private String GetOutputs()
         {
             // Set after the first entry is written, so the comma only appears between two entries.
             Boolean addSeparator = false;
 
-            StringBuilder ose = new StringBuilder();
+            StringBuilder outputs = new StringBuilder();
             if ((GetMagCardOutput() & MagCardConfigurationOEMExtended) == MagCardConfigurationOEMExtended)
             {
-                ose.Append("OEM Format");
+                outputs.Append("OEM Format");
                 addSeparator = true;
             }
             // The preamble bit is reported only as part of keyboard output. For example, 8 alone
@@ -100,16 +100,16 @@ namespace ZenroNor
             if ((GetMagCardOutput() & MagCardConfigurationKeyboard) == MagCardConfigurationKeyboard)
             {
                 if (addSeparator)
-                    ose.Append(", ");
-                ose.Append("Keyboard");
+                    outputs.Append(", ");
+                outputs.Append("Keyboard");
                 // Checked only inside the keyboard branch. For example, 13 gives "OEM Format,
                 // Keyboard with Preamble" and 5 gives "OEM Format, Keyboard without Preamble".
                 if ((GetMagCardOutput() & MagCardConfigurationKeyboardPreamble) == MagCardConfigurationKeyboardPreamble)
-                    ose.Append(" with Preamble");
+                    outputs.Append(" with Preamble");
                 else
-                    ose.Append(" without Preamble");
+                    outputs.Append(" without Preamble");
             }
-            return ose.ToString();
+            return outputs.ToString();
         }
 
         /// <summary>

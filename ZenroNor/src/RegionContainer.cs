@@ -17,13 +17,13 @@ namespace ZenroNor
         public RegionContainer(byte number, bool acceptTouch, bool decode, bool visible, bool inUse, bool hasFrame,
             bool outputToHost, bool reserved1, uint reserved2, ushort x1, ushort x2, ushort y1, ushort y2,
             byte foreAlpha, byte foreRed, byte foreGreen, byte foreBlue, byte backAlpha, byte backRed, byte backGreen, byte backBlue,
-            bool inkEnable, int inkWidth, int r1, int r2)
+            bool inkEnable, int inkWidth, int containerReserved1, int containerReserved2)
             : base(number, acceptTouch, decode, visible, inUse, hasFrame, outputToHost, reserved1, reserved2, x1, x2, y1, y2, foreAlpha, foreRed, foreGreen, foreBlue, backAlpha, backRed, backGreen, backBlue)
         {
             inkEnabled = inkEnable;
             this.inkWidth = inkWidth;
-            containerReserved1 = r1;
-            containerReserved2 = r2;
+            this.containerReserved1 = containerReserved1;
+            this.containerReserved2 = containerReserved2;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace ZenroNor {
 	/// parsed and checked but give no page data.
 	/// </summary>
 	public class SRECFirmwarePackage : IFirmwarePackage {
-		private List<SRECRecord> list = new List<SRECRecord>();
+		private List<SRECRecord> records = new List<SRECRecord>();
 		private List<FirmwarePage> pages = new List<FirmwarePage>();
 		private int pos;
 
@@ -21,7 +21,7 @@ namespace ZenroNor {
 					line = line.Trim();
 					if (line.Length > 0) {
 						SRECRecord record = new SRECRecord(line);
-						list.Add(record);
+						records.Add(record);
 					}
 				}
 			}
@@ -47,7 +47,7 @@ namespace ZenroNor {
 		/// Calling this again writes the same bytes into the pages that already exist.
 		/// </summary>
 		public void Convert() {
-			foreach (SRECRecord r in list) {
+			foreach (SRECRecord r in records) {
 				byte type = r.GetRecordType();
 				if (type == SRECRecord.TypeDataSeq16Bit || type == SRECRecord.TypeDataSeq24Bit || type == SRECRecord.TypeDataSeq32Bit) {
 					InjectPageData(r.GetAddress(), r.GetData());

@@ -46,10 +46,10 @@ namespace ZenroNor {
 			// Example: S1 with count 0x13 has 2 address bytes and 1 checksum byte, which leaves 16
 			// data bytes.
 			int dataLen = byteLen - addrLen - 1;
-			int dataPos1 = 4;
-			int dataPos2 = dataPos1 + addrLen * 2;
+			int addressPos = 4;
+			int dataPos = addressPos + addrLen * 2;
 			int checksumPos = line.Length - 2;
-			data = ConvertBytes(line, dataPos2, dataLen);
+			data = ConvertBytes(line, dataPos, dataLen);
 			int checksumSrc = ConvertBytes(line, checksumPos, 1)[0] & 0xFF;
 			int checksumCalc = CalculateChecksum(line) & 0xFF;
 			if (checksumSrc != checksumCalc) {
@@ -57,7 +57,7 @@ namespace ZenroNor {
 						" and got " + checksumSrc);
 			}
 			// Address bytes are read big-endian; see ConvertBytes(byte[]).
-			address = ConvertBytes(ConvertBytes(line, dataPos1, addrLen));
+			address = ConvertBytes(ConvertBytes(line, addressPos, addrLen));
 		}
 
 		public override string ToString() {

@@ -190,17 +190,17 @@ namespace ZenroNor
             }
 
             // Grows both arrays by one together so the pairs stay aligned.
-            int[] rIds = new int[len + 1];
-            int[] nId = new int[len + 1];
+            int[] regionIdArray = new int[len + 1];
+            int[] screenNextArray = new int[len + 1];
 
-            System.Array.Copy(regionIndexes, rIds, len);
-            System.Array.Copy(screenNextList, nId, len);
+            System.Array.Copy(regionIndexes, regionIdArray, len);
+            System.Array.Copy(screenNextList, screenNextArray, len);
 
-            rIds[len] = region;
-            nId[len] = next;
+            regionIdArray[len] = region;
+            screenNextArray[len] = next;
 
-            regionIndexes = rIds;
-            screenNextList = nId;
+            regionIndexes = regionIdArray;
+            screenNextList = screenNextArray;
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
-using R = System.Drawing;
 using System.Drawing;
 
 namespace ZenroNor
@@ -22,8 +21,8 @@ namespace ZenroNor
 		private int lastLineThickness = -1;
 		private int lastWidth = -1;
 		private int lastHeight = -1;
-		private R.Color lastForeColor = R.Color.Black;
-		private R.Color lastBackColor = R.Color.White;
+		private Color lastForeColor = Color.Black;
+		private Color lastBackColor = Color.White;
 
 		/// <summary>
 		/// Constructor for Renderable Signature (used by Viewer)
@@ -76,8 +75,8 @@ namespace ZenroNor
 			previousCoordinate = 0;
 			lastWidth = -1;
 			lastHeight = -1;
-			lastForeColor = R.Color.Black;
-			lastBackColor = R.Color.White;
+			lastForeColor = Color.Black;
+			lastBackColor = Color.White;
 			lastLineThickness = -1;
 		}
 
@@ -120,8 +119,8 @@ namespace ZenroNor
 				}
 			}
 			
-            System.Drawing.Pen p = new System.Drawing.Pen(foreColor, lineThickness);
-			p.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+            Pen p = new Pen(foreColor, lineThickness);
+			p.LineJoin = LineJoin.Round;
 
 			int totalStrokes = sigStrokes.Count;
 			for(int currStroke = previousStroke; currStroke < totalStrokes; currStroke++)
@@ -137,12 +136,12 @@ namespace ZenroNor
 					double x1 = c1.GetX(), y1 = c1.GetY(), x2 = c2.GetX(), y2 = c2.GetY();
 					// Sample coordinates run from 0 to 65535 and are scaled to the output size;
 					// for example x 13107 at width 500 gives 100.
-					int outputCoord1 = (int)( (x1 / 65535d) * width);
-					int outputCoord2 = (int)( (y1 / 65535d) * height);
-					int outputCoord3 = (int)( (x2 / 65535d) * width);
-					int outputCoord4 = (int)( (y2 / 65535d) * height);
+					int outputX1 = (int)( (x1 / 65535d) * width);
+					int outputY1 = (int)( (y1 / 65535d) * height);
+					int outputX2 = (int)( (x2 / 65535d) * width);
+					int outputY2 = (int)( (y2 / 65535d) * height);
 
-					graphics.DrawLine(p, new Point(outputCoord1, outputCoord2), new Point(outputCoord3, outputCoord4));
+					graphics.DrawLine(p, new Point(outputX1, outputY1), new Point(outputX2, outputY2));
 					previousCoordinate = currCoordinate;
 				}
 				previousCoordinate = 0;

@@ -225,7 +225,7 @@ namespace TalveTec
         /// </summary>
         private void RegionFactoryReset()
         {
-            Device.SetRunMode(0);
+            Device.SetRunMode(Device.RunMode.Idle);
             Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SAVE_CHANGES);
             SetRunMode(previousRunMode);
         }
@@ -233,7 +233,7 @@ namespace TalveTec
         private void SaveRegionsInFlash()
         {
             /* first switch to debug mode */
-            Device.SetRunMode(0);
+            Device.SetRunMode(Device.RunMode.Idle);
             Device.SaveScreensRegions(ResourceInfo.ScreenRegionSaveChanges.SAVE_CHANGES);
             SetRunMode(previousRunMode);
         }
@@ -580,18 +580,18 @@ namespace TalveTec
                 }
                 if (!wasStreaming)
                 {
-                    output.SetOutputMode(1u);
+                    output.SetOutputMode(OutputConfiguration.OutputModeOnConfirm);
                 }
                 output.SetPacketsPerSecond(previousPackets);
-                output.SetOutputReport(1073807360L);
+                output.SetOutputReport(OutputConfiguration.OutputConfigurationRawData | OutputConfiguration.OutputConfigurationKeyboard);
                 Device.SetOutputConfiguration(output);
                 if (preambleDisabled)
                 {
                     PeripheralConfiguration pc = Device.GetPeripheralConfiguration();
-                    pc.SetMagCardOutput(4);
+                    pc.SetMagCardOutput(PeripheralConfiguration.MagCardConfigurationKeyboard);
                     // The peripheral configuration is written in run mode 0, then the mode saved
                     // in previousRunMode is restored.
-                    Device.SetRunMode(0);
+                    Device.SetRunMode(Device.RunMode.Idle);
                     Device.SetPeripheralConfiguration(pc);
                     Device.SetRunMode(previousRunMode);
                 }
@@ -610,22 +610,22 @@ namespace TalveTec
         private void CheckEasyScript30Settings()
         {
             OutputConfiguration outCfg = Device.GetOutputConfiguration();
-            // The pad is treated as this device class only when bit 65536 of the output report is
-            // set. All the saved-settings flags are set only on that path.
-            if ((outCfg.GetOutputReport() & 65536L) == 65536L)
+            // The pad is treated as this device class only when the keyboard bit of the output
+            // report is set. All the saved-settings flags are set only on that path.
+            if ((outCfg.GetOutputReport() & OutputConfiguration.OutputConfigurationKeyboard) == OutputConfiguration.OutputConfigurationKeyboard)
             {
                 /* Only for version 3 devices */
                 e30Device = true;
-                if ((Device.GetCapabilities().GetCardReader() & 128) == 128
-                    && (Device.GetPeripheralConfiguration().GetMagCardOutput() & 8) != 8)
+                if ((Device.GetCapabilities().GetCardReader() & Capabilities.MagCardReaderChangeable) == Capabilities.MagCardReaderChangeable
+                    && (Device.GetPeripheralConfiguration().GetMagCardOutput() & PeripheralConfiguration.MagCardConfigurationKeyboardPreamble) != PeripheralConfiguration.MagCardConfigurationKeyboardPreamble)
                 {
                     preambleDisabled = true;
                 }
-                if (outCfg.GetCompressionMode() != 3)
+                if (outCfg.GetCompressionMode() != OutputConfiguration.CompressionModeHiresCompressed)
                 {
                     wasCompressed = true;
                 }
-                if (outCfg.GetOutputMode() == 0u)
+                if (outCfg.GetOutputMode() == OutputConfiguration.OutputModeRealtime)
                 {
                     wasStreaming = true;
                 }
@@ -664,7 +664,7 @@ namespace TalveTec
             if (enabled)
             {
                 Device.SetActiveScreen((byte)ButtonScreen.EpicScreen);
-                SetRunMode(2);
+                SetRunMode(Device.RunMode.RunWinServer1);
             }
             else
             {
@@ -679,11 +679,11 @@ namespace TalveTec
                     // The lock text is centred vertically: with a height of 240 and a text height
                     // of 20, y = (240-20)/2 = 110. x is half the display width.
                     uint y = (uint)(height - (int)textheight) / 2;
-                    Device.DrawText(lockmsg, (uint)disp.GetWidth() / 2, y, 2, false);
+                    Device.DrawText(lockmsg, (uint)disp.GetWidth() / 2, y, Device.DeviceTextAlign.Center, false);
                 }
                 // Run mode 0 stops capture. SetRunMode stores it, so later restores return to 0
                 // until capture is enabled again.
-                SetRunMode(0);
+                SetRunMode(Device.RunMode.Idle);
             }
             if (enabled && RegistryConfig.ScreenLockToggleBacklight)
             {

@@ -468,7 +468,7 @@ namespace TalveTec
                 RegionButton region = (RegionButton)regions[regionId]; 
                 if (state == ButtonState.Enabled || state == ButtonState.Disabled)
                 {
-                    screens[ButtonScreen.EpicScreen].AddRegion((int)region.GetNumber());
+                    screens[ButtonScreen.EpicScreen].AddRegion(region.GetNumber());
                     screenTaint = true;
                 }
                 if (state == ButtonState.Enabled)
@@ -507,7 +507,7 @@ namespace TalveTec
                 else
                 {
                     log.Info("=>SetButtonState  removed");
-                    screens[ButtonScreen.EpicScreen].RemoveRegion((int)region.GetNumber());
+                    screens[ButtonScreen.EpicScreen].RemoveRegion(region.GetNumber());
                     screenTaint = true;
                 }
 
@@ -656,9 +656,8 @@ namespace TalveTec
             if (!enabled && RegistryConfig.ScreenLockToggleBacklight)
             {
                 DisplaySettings display = Device.GetDisplaySettings();
-                byte value = 0;
-                display.SetBrightness(value);
-                display.SetSetCommand((byte)0);
+                display.SetBrightness(0);
+                display.SetSetCommand(0);
                 Device.SetDisplaySettings(display);
             }
             if (enabled)
@@ -688,9 +687,8 @@ namespace TalveTec
             if (enabled && RegistryConfig.ScreenLockToggleBacklight)
             {
                 DisplaySettings display = Device.GetDisplaySettings();
-                byte value = 100;
-                display.SetBrightness(value);
-                display.SetSetCommand((byte)0);
+                display.SetBrightness(100);
+                display.SetSetCommand(0);
                 Device.SetDisplaySettings(display);
             }
         }

@@ -38,15 +38,15 @@ namespace TalveTec {
 			this.desiredWidth = desiredWidth;
 			this.antialias = antialias;
 			log.Info("=>SignatureGraphics()");
-			deviceAspect = (double)deviceWidth / (double)deviceHeight;
-			desiredAspect = (double)desiredWidth / (double)desiredHeight;
+			deviceAspect = (double)deviceWidth / deviceHeight;
+			desiredAspect = (double)desiredWidth / desiredHeight;
 			offsetX = 0;
 			offsetY = 0;
 			if (deviceAspect > desiredAspect) {
-				scale = (float)desiredWidth / (float)deviceWidth;
+				scale = (float)desiredWidth / deviceWidth;
 				offsetY = (int)(desiredHeight - (deviceHeight * scale ));
 			} else {
-				scale = (float)desiredHeight / (float)deviceHeight;
+				scale = (float)desiredHeight / deviceHeight;
 			}
 			
 			bitmap = new Bitmap(desiredWidth, desiredHeight);
@@ -146,13 +146,13 @@ namespace TalveTec {
 
 			if (signatureRange != null) {
 				
-				point.X = (((float)x - (float)signatureRange.XMin) / (signatureRange.XMax - signatureRange.XMin) * (float)(width - offsetX)) + (float)(offsetX);
-				point.Y = (((float)y - (float)signatureRange.YMin) / (signatureRange.YMax - signatureRange.YMin) * (float)(height - offsetY)) + (float)(offsetY);
+				point.X = ((float)x - signatureRange.XMin) / (signatureRange.XMax - signatureRange.XMin) * (width - offsetX) + offsetX;
+				point.Y = ((float)y - signatureRange.YMin) / (signatureRange.YMax - signatureRange.YMin) * (height - offsetY) + offsetY;
 
 
 			} else {
-				point.X = (((float)x / 65535) * (float)(width - offsetX)) + (float)(offsetX);
-				point.Y = (((float)y / 65535) * (float)(height - offsetY)) + (float)(offsetY);
+				point.X = (float)x / 65535 * (width - offsetX) + offsetX;
+				point.Y = (float)y / 65535 * (height - offsetY) + offsetY;
 			}
 			log.Debug("=>ScaleCoordinate() -> return point;");
 			return point;
@@ -163,7 +163,7 @@ namespace TalveTec {
 
 			// The 12-point base font scales with the width ratio. Example: 400 / 320 gives 15
 			// points.
-			float fontSize = 12 * ((float)(desiredWidth) / (float)(deviceWidth));
+			float fontSize = 12 * ((float)desiredWidth / deviceWidth);
 
 			using (var font = new Font("Segoe UI", fontSize, FontStyle.Regular)) {
 				using (var black = new SolidBrush(Color.Black)) {

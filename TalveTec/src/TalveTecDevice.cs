@@ -767,8 +767,7 @@ namespace TalveTec
         void IInputListener.ReceiveButtonEvent(ButtonEvent c)
         {
             log.Info("=>ReceiveButtonEvent()");
-            ButtonPress b_press = c as ButtonPress;
-            if (b_press != null)
+            if (c is ButtonPress)
             {
                 // Only presses are acted on. Any other kind of button event is ignored.
                 regionHandler.HandleButtonPress(c.GetRegion());
@@ -950,22 +949,19 @@ namespace TalveTec
 
         private void SetButtonStates()
         {
-            bool next_enabled = NextEnabled;
-            bool previous_enabled = PreviousEnabled;
-
-            log.Info("TalveTecDevice :  <=NextEnabled = " + next_enabled);
-            log.Info("TalveTecDevice :  <=PreviousEnabled = " + previous_enabled);
+            log.Info("TalveTecDevice :  <=NextEnabled = " + NextEnabled);
+            log.Info("TalveTecDevice :  <=PreviousEnabled = " + PreviousEnabled);
             // When neither navigation button is enabled, both are hidden. When either one is
             // enabled, both are shown and the other is drawn disabled.
-            if (!next_enabled && !previous_enabled)
+            if (!NextEnabled && !PreviousEnabled)
             {
                 regionHandler.SetButtonState(Button.Next, ButtonState.Invisible);
                 regionHandler.SetButtonState(Button.Previous, ButtonState.Invisible);
             }
             else
             {
-                regionHandler.SetButtonState(Button.Next, next_enabled ? ButtonState.Enabled : ButtonState.Disabled);
-                regionHandler.SetButtonState(Button.Previous, previous_enabled ? ButtonState.Enabled : ButtonState.Disabled);
+                regionHandler.SetButtonState(Button.Next, NextEnabled ? ButtonState.Enabled : ButtonState.Disabled);
+                regionHandler.SetButtonState(Button.Previous, PreviousEnabled ? ButtonState.Enabled : ButtonState.Disabled);
             }
 
 

@@ -569,15 +569,15 @@ namespace TalveTec
             Device.SetRunMode(Device.RunMode.Idle); // goes to the windowed desktop on vista or goes to the windowed desktop after three seconds on XP
 
             // write the text on the display
-            var threeBarDevice = Device.GetDisplayInfo();
+            var display = Device.GetDisplayInfo();
             var text = RegistryConfig.GraffitiBlockerText;
             // A reported height of zero falls back to a fixed 240 x 64 window.
-            if (threeBarDevice.GetHeight() != 0)
+            if (display.GetHeight() != 0)
             {
                 // With Center alignment, x is the midpoint and y centres the text. A height of 128
                 // and text height 16 give y 56.
-                var x = (uint)threeBarDevice.GetWidth() / 2;
-                var y = (uint)(threeBarDevice.GetHeight() - (int)device.GetTextHeight(text)) / 2;
+                var x = (uint)display.GetWidth() / 2;
+                var y = (uint)(display.GetHeight() - (int)device.GetTextHeight(text)) / 2;
                 device.DrawText(text, x, y, Device.DeviceTextAlign.Center, false);
             }
             else

@@ -825,13 +825,13 @@ namespace TalveTec
             {
                 // The signed/unsigned choice is made from the stroke count at the moment of the
                 // press, before the background task runs.
-                UserAction pathID = strokes.Count > 0 ? UserAction.OkSigned : UserAction.OkNotSigned;
+                UserAction userAction = strokes.Count > 0 ? UserAction.OkSigned : UserAction.OkNotSigned;
                 Task.Run(() =>
                 {
                     log.Info("=>OnAccept() -> SignatureData()");
                     SignatureData sigData = new SignatureData(sigGraphics.SigData(), getAuthenticationData());
                     log.Info("=>OnAccept() -> UserActionHandler.Invoke()");
-                    UserActionHandler.Invoke(this, new UserActionEventArgs(pathID, sigData));
+                    UserActionHandler.Invoke(this, new UserActionEventArgs(userAction, sigData));
                     // The coordinates are cleared only after the image and JSON have been built
                     // and handed to the host. Clearing first would send an empty signature.
                     ClearCoords();
@@ -851,7 +851,7 @@ namespace TalveTec
             regionHandler.EnableCapture(true);
             if (UserActionHandler != null)
             {
-                UserAction pathID = strokes.Count > 0 ? UserAction.NextSigned : UserAction.NextNotSigned;
+                UserAction userAction = strokes.Count > 0 ? UserAction.NextSigned : UserAction.NextNotSigned;
                 Task.Run(() =>
                 {
                     log.Info("=>OnNext() -> SignatureData()");
@@ -859,7 +859,7 @@ namespace TalveTec
                     SignatureData sigData = new SignatureData(sigGraphics.SigData(), getAuthenticationData());
 
                     log.Info("=>OnNext() -> UserActionHandler.Invoke()");
-                    UserActionHandler.Invoke(this, new UserActionEventArgs(pathID, sigData));
+                    UserActionHandler.Invoke(this, new UserActionEventArgs(userAction, sigData));
                     ClearCoords();
                 });
             }
@@ -877,7 +877,7 @@ namespace TalveTec
             regionHandler.EnableCapture(true);
             if (UserActionHandler != null)
             {
-                UserAction pathID = strokes.Count > 0 ? UserAction.PreviousSigned : UserAction.PreviousNotSigned;
+                UserAction userAction = strokes.Count > 0 ? UserAction.PreviousSigned : UserAction.PreviousNotSigned;
                 Task.Run(() =>
                 {
                     log.Info("=>OnPrevious() -> SignatureData()");
@@ -885,7 +885,7 @@ namespace TalveTec
                     SignatureData sigData = new SignatureData(sigGraphics.SigData(), getAuthenticationData());
 
                     log.Info("=>OnPrevious() -> UserActionHandler.Invoke()");
-                    UserActionHandler.Invoke(this, new UserActionEventArgs(pathID, sigData));
+                    UserActionHandler.Invoke(this, new UserActionEventArgs(userAction, sigData));
                     ClearCoords();
                 });
             }

@@ -323,7 +323,7 @@ namespace Obvodex.Epic.Net
                 var str = strings[i];
                 var height = Device.GetTextHeight(str);
                 yPos -= height;
-                Device.DrawText(str, 0, yPos, 0, false);
+                Device.DrawText(str, 0, yPos, ZenroNor.Device.DeviceTextAlign.Left, false);
             }
         }
 
@@ -411,7 +411,7 @@ namespace Obvodex.Epic.Net
                     var x = DeviceWidth - (int)Device.GetTextWidth(cachedTimestamp);
                     var y = DeviceHeight - (int)Device.GetTextHeight(cachedTimestamp);
                     right = x - 5;
-                    Device.DrawText(cachedTimestamp, (uint)x, (uint)y, 0, false);
+                    Device.DrawText(cachedTimestamp, (uint)x, (uint)y, ZenroNor.Device.DeviceTextAlign.Left, false);
                 }
                 if (cachedAnnotation.Length > 0)
                 {
@@ -428,7 +428,7 @@ namespace Obvodex.Epic.Net
                         var str = strings[i];
                         var height = Device.GetTextHeight(str);
                         yPos -= height;
-                        Device.DrawText(str, 0, yPos, 0, false);
+                        Device.DrawText(str, 0, yPos, ZenroNor.Device.DeviceTextAlign.Left, false);
                     }
                 }
             }

@@ -128,7 +128,7 @@ namespace Obvodex.Epic.Net
         {
             // Run mode 2 is used while displaying and 0 otherwise. The primary region is the
             // container while enabled, or 0 when disabled.
-            device.SetRunMode(enabled ? 2 : 0);
+            device.SetRunMode(enabled ? Device.RunMode.RunWinServer1 : Device.RunMode.Idle);
             if (enabled)
             {
                 device.SetPrimaryRegion((byte) ((int) ButtonRegion.ContainerRegion + 1));
@@ -183,7 +183,7 @@ namespace Obvodex.Epic.Net
 			    Device.SetDisplaySettings(ds);
 		    }
 
-            Device.SetRunMode(2);
+            Device.SetRunMode(Device.RunMode.RunWinServer1);
 
             DisplayButtons = RegistryConfig.EnableButtons;
             DisplaySigLine = RegistryConfig.EnableLine;
@@ -560,7 +560,7 @@ namespace Obvodex.Epic.Net
             Device.SetPrimaryRegion(container.GetNumber());
             #endregion
 
-            Device.SetRunMode(0);
+            Device.SetRunMode(Device.RunMode.Idle);
 
             var deviceInfo = Device.GetDisplayInfo();
             var txt = RegistryConfig.GraffitiBlockerText;
@@ -577,14 +577,14 @@ namespace Obvodex.Epic.Net
                 */
                 var width = (uint) (240 - Device.GetTextWidth(txt))/2;
                 var height = (uint) (64 - Device.GetTextHeight(txt))/2;
-                Device.DrawText(txt, width, height, 0, false);
+                Device.DrawText(txt, width, height, Device.DeviceTextAlign.Left, false);
             }
             else
             {
                 var height = (uint)(deviceInfo.GetHeight() - Device.GetTextHeight(txt)) / 2;
                 // In this branch x is the screen's horizontal midpoint, not the text's left edge,
                 // and a different alignment argument is passed.
-                Device.DrawText(txt, (uint)deviceInfo.GetWidth() / 2, height, 2, false);
+                Device.DrawText(txt, (uint)deviceInfo.GetWidth() / 2, height, Device.DeviceTextAlign.Center, false);
             }
         }
 

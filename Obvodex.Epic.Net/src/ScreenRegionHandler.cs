@@ -220,7 +220,7 @@ namespace Obvodex.Epic.Net
                 Device.SetDisplaySettings(ctrlDisplay);
             }
 
-            this.Device.SetRunMode( 2 );   // Zenronor mode - allows us to send screens
+            this.Device.SetRunMode( Device.RunMode.RunWinServer1 );   // Zenronor mode - allows us to send screens
 
             this.DisplayButtons = RegistryConfig.EnableButtons;
             this.DisplaySigLine = RegistryConfig.EnableLine;
@@ -506,17 +506,17 @@ namespace Obvodex.Epic.Net
                 if ( ! wasCompressed )
                     outputConfiguration.SetCompressionEnabled( false );
                 if ( ! wasStreaming )
-                    outputConfiguration.SetOutputMode( 1 );
+                    outputConfiguration.SetOutputMode( OutputConfiguration.OutputModeOnConfirm );
                 outputConfiguration.SetPacketsPerSecond( this.previousPackets );
-                outputConfiguration.SetOutputReport( 1073807360 );
+                outputConfiguration.SetOutputReport( OutputConfiguration.OutputConfigurationRawData | OutputConfiguration.OutputConfigurationKeyboard );
                 this.Device.SetOutputConfiguration( outputConfiguration );
                 if ( this.preambleDisabled )
                 {
                     PeripheralConfiguration peripheralConfiguration = this.Device.GetPeripheralConfiguration();
-                    peripheralConfiguration.SetMagCardOutput( 4 );
-                    this.Device.SetRunMode( 0 );
+                    peripheralConfiguration.SetMagCardOutput( PeripheralConfiguration.MagCardConfigurationKeyboard );
+                    this.Device.SetRunMode( Device.RunMode.Idle );
                     this.Device.SetPeripheralConfiguration( peripheralConfiguration );
-                    this.Device.SetRunMode( 2 );
+                    this.Device.SetRunMode( Device.RunMode.RunWinServer1 );
                 }
             }
 
@@ -535,26 +535,26 @@ namespace Obvodex.Epic.Net
         /// <summary>
         /// This must run before anything else is sent to a newly assigned device. It records the
         /// output and peripheral settings that RestoreDefaultRegions puts back, and only pads whose
-        /// output report has bit 65536 set are treated as E30.
+        /// output report has the keyboard bit set are treated as E30.
         /// </summary>
         private void CheckE30Settings()
         {
             OutputConfiguration outputConfiguration = this.Device.GetOutputConfiguration();
-            if ((outputConfiguration.GetOutputReport() & 65536L) == 65536L)
+            if ((outputConfiguration.GetOutputReport() & OutputConfiguration.OutputConfigurationKeyboard) == OutputConfiguration.OutputConfigurationKeyboard)
             {
                 this.e30Device = true;
                 if (
-                    (this.Device.GetCapabilities().GetCardReader() & 128) == 128
+                    (this.Device.GetCapabilities().GetCardReader() & Capabilities.MagCardReaderChangeable) == Capabilities.MagCardReaderChangeable
                     &&
-                    (this.Device.GetPeripheralConfiguration().GetMagCardOutput() & 8) != 8)
+                    (this.Device.GetPeripheralConfiguration().GetMagCardOutput() & PeripheralConfiguration.MagCardConfigurationKeyboardPreamble) != PeripheralConfiguration.MagCardConfigurationKeyboardPreamble)
                 {
                     this.preambleDisabled = true;
                 }
-                if (outputConfiguration.GetCompressionMode() != 3)
+                if (outputConfiguration.GetCompressionMode() != OutputConfiguration.CompressionModeHiresCompressed)
                 {
                     this.wasCompressed = true;
                 }
-                if (outputConfiguration.GetOutputMode() == 0)
+                if (outputConfiguration.GetOutputMode() == OutputConfiguration.OutputModeRealtime)
                 {
                     this.wasStreaming = true;
                 }
@@ -571,7 +571,7 @@ namespace Obvodex.Epic.Net
         /// </summary>
         private void LockDevice()
         {
-            this.Device.SetActiveScreen( 6 );
+            this.Device.SetActiveScreen( (byte)ButtonScreen.BlankScreen );
             if ( RegistryConfig.SwitchBacklight )
             {
                 DisplaySettings displaySettings = this.Device.GetDisplaySettings();
@@ -580,12 +580,12 @@ namespace Obvodex.Epic.Net
                 this.Device.SetDisplaySettings( displaySettings );
             }
 
-            this.Device.SetRunMode( 0 );
+            this.Device.SetRunMode( Device.RunMode.Idle );
 
             Display display = this.Device.GetDisplayInfo();
             string text = RegistryConfig.GraffitiBlockerText;
             uint num = (uint) ( display.GetHeight() - (int) this.Device.GetTextHeight( text ) ) / 2u;
-            this.Device.DrawText( text, (uint) display.GetWidth() / 2u, num, 2, false );
+            this.Device.DrawText( text, (uint) display.GetWidth() / 2u, num, Device.DeviceTextAlign.Center, false );
         }
     }
 }

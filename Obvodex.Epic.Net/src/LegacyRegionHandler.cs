@@ -131,7 +131,7 @@ namespace Obvodex.Epic.Net
             device.SetRunMode(enabled ? Device.RunMode.RunWinServer1 : Device.RunMode.Idle);
             if (enabled)
             {
-                device.SetPrimaryRegion((byte) ((int) ButtonRegion.ContainerRegion + 1));
+                device.SetPrimaryRegion((byte)(ButtonRegion.ContainerRegion + 1));
             }
             else
             {
@@ -190,7 +190,7 @@ namespace Obvodex.Epic.Net
 
 		    #region Container
 		    var container = new RegionContainer();
-		    container.SetNumber((byte) ((int) ButtonRegion.ContainerRegion + 1));
+		    container.SetNumber((byte)(ButtonRegion.ContainerRegion + 1));
 		    container.SetX1(0);
 		    // Region coordinates are inclusive, so the last pixel is size - 1.
 		    container.SetX2((ushort) (displayInfo.GetWidth() - 1));
@@ -210,7 +210,7 @@ namespace Obvodex.Epic.Net
 		    var nullRegion = new RegionNull();
 		    // LockScreen sits at index 10, region number 11, so the device must report more than
 		    // ten regions.
-		    nullRegion.SetNumber((byte) (((int) ButtonRegion.LockScreen) + 1));
+		    nullRegion.SetNumber((byte)(ButtonRegion.LockScreen + 1));
 		    regions[(int) ButtonRegion.LockScreen] = nullRegion;
 		    regionTaint[(int) ButtonRegion.LockScreen] = true;
 		    #endregion
@@ -236,14 +236,14 @@ namespace Obvodex.Epic.Net
                 var xPosPrevious = xPosNext - buttonWidth - displayInfo.GetTextWidth();
 
                 var accept = new RegionButton();
-                accept.SetNumber((byte) ((int) ButtonRegion.AcceptRegion + 1));
+                accept.SetNumber((byte)(ButtonRegion.AcceptRegion + 1));
                 accept.SetX1((ushort) xPosAccept);
                 accept.SetCaption("Accept");
                 regions[(int) ButtonRegion.AcceptRegion] = accept;
                 regionTaint[(int) ButtonRegion.AcceptRegion] = true;
 
                 var clear = new RegionButton();
-                clear.SetNumber((byte) ((int) ButtonRegion.ClearRegion + 1));
+                clear.SetNumber((byte)(ButtonRegion.ClearRegion + 1));
                 clear.SetX1((ushort) xPosClear);
                 clear.SetClearOnSelect(true);
                 clear.SetCaption("Clear");
@@ -251,14 +251,14 @@ namespace Obvodex.Epic.Net
                 regionTaint[(int) ButtonRegion.ClearRegion] = true;
 
                 var next = new RegionButton();
-                next.SetNumber((byte) ((int) ButtonRegion.NextRegion + 1));
+                next.SetNumber((byte)(ButtonRegion.NextRegion + 1));
                 next.SetX1((ushort) xPosNext);
                 next.SetCaption("Next");
                 regions[(int) ButtonRegion.NextRegion] = next;
                 regionTaint[(int) ButtonRegion.NextRegion] = true;
 
                 var previous = new RegionButton();
-                previous.SetNumber((byte) ((int) ButtonRegion.PreviousRegion + 1));
+                previous.SetNumber((byte)(ButtonRegion.PreviousRegion + 1));
                 previous.SetX1((ushort) xPosPrevious);
                 previous.SetCaption("Prev");
                 regions[(int) ButtonRegion.PreviousRegion] = previous;
@@ -280,7 +280,7 @@ namespace Obvodex.Epic.Net
                     button.SetEnabled(true);
                     button.SetConfirmOnSelect(true);
                     button.SetHighlightOnSelect(true);
-                    button.SetParent((byte) ((int) ButtonRegion.ContainerRegion + 1));
+                    button.SetParent((byte)(ButtonRegion.ContainerRegion + 1));
                     button.SetHasFrame(true);
                 }
                 SetButtonState(Button.Accept, ButtonState.Enabled);
@@ -294,7 +294,7 @@ namespace Obvodex.Epic.Net
             if (DisplaySigLine)
             {
                 var line = new RegionLine();
-                line.SetNumber((byte)((int)LineRegion.SigLineUnderline + 1));
+                line.SetNumber((byte)(LineRegion.SigLineUnderline + 1));
                 // Line positions are fractions of the display size. On a 240x64 screen the
                 // underline runs from x = 17 to x = 239 at y = 51.
                 line.SetX1((ushort)(UnderlineLeft * displayInfo.GetWidth()));
@@ -302,27 +302,27 @@ namespace Obvodex.Epic.Net
 
                 line.SetX2((ushort)(UnderlineRight * displayInfo.GetWidth()));
                 line.SetY2((ushort)(UnderlineHeight * displayInfo.GetHeight()));
-                line.SetParent((byte)((int)ButtonRegion.ContainerRegion + 1));
+                line.SetParent((byte)(ButtonRegion.ContainerRegion + 1));
                 regions[(int)LineRegion.SigLineUnderline] = line;
                 regionTaint[(int)LineRegion.SigLineUnderline] = true;
 
                 var crossFirstLine = new RegionLine();
-                crossFirstLine.SetNumber((byte)((int)LineRegion.SigLineX1 + 1));
+                crossFirstLine.SetNumber((byte)(LineRegion.SigLineX1 + 1));
                 crossFirstLine.SetX1((ushort)(CrossLeft * displayInfo.GetWidth()));
                 crossFirstLine.SetY1((ushort)(CrossTop * displayInfo.GetHeight()));
                 crossFirstLine.SetX2((ushort)(CrossRight * displayInfo.GetWidth()));
                 crossFirstLine.SetY2((ushort)(CrossBottom * displayInfo.GetHeight()));
-                crossFirstLine.SetParent((byte)((int)ButtonRegion.ContainerRegion + 1));
+                crossFirstLine.SetParent((byte)(ButtonRegion.ContainerRegion + 1));
                 regions[(int)LineRegion.SigLineX1] = crossFirstLine;
                 regionTaint[(int)LineRegion.SigLineX1] = true;
 
                 var crossSecondLine = new RegionLine();
-                crossSecondLine.SetNumber((byte)((int)LineRegion.SigLineX2 + 1));
+                crossSecondLine.SetNumber((byte)(LineRegion.SigLineX2 + 1));
                 crossSecondLine.SetX1((ushort)(CrossLeft * displayInfo.GetWidth()));
                 crossSecondLine.SetY1((ushort)(CrossBottom * displayInfo.GetHeight()));
                 crossSecondLine.SetX2((ushort)(CrossRight * displayInfo.GetWidth()));
                 crossSecondLine.SetY2((ushort)(CrossTop * displayInfo.GetHeight()));
-                crossSecondLine.SetParent((byte)((int)ButtonRegion.ContainerRegion + 1));
+                crossSecondLine.SetParent((byte)(ButtonRegion.ContainerRegion + 1));
                 regions[(int)LineRegion.SigLineX2] = crossSecondLine;
                 regionTaint[(int)LineRegion.SigLineX2] = true;
             }
@@ -546,7 +546,7 @@ namespace Obvodex.Epic.Net
             // The lock container takes region number 11, the same number as LockScreen's null
             // region. Its white-on-white colours and disabled ink give a blank screen that accepts
             // no ink.
-            container.SetNumber((byte)((int)ButtonRegion.LockScreen + 1));
+            container.SetNumber((byte)(ButtonRegion.LockScreen + 1));
             container.SetX1(0);
             container.SetX2((ushort)(displayInfo.GetWidth() - 1));
             container.SetY1(0);

@@ -120,8 +120,7 @@ namespace Obvodex.Epic.Net
                 // redrawn on it.
                 Thread.Sleep(200);
 
-                this.
-                    ShowCachedSignature();
+                this.ShowCachedSignature();
                 this.WriteDisplayText();
             }
         }
@@ -215,8 +214,8 @@ namespace Obvodex.Epic.Net
             if (RegistryConfig.SwitchBacklight)
             {
                 DisplaySettings ctrlDisplay = Device.GetDisplaySettings();
-                ctrlDisplay.SetBrightness((byte)100);
-                ctrlDisplay.SetSetCommand((byte)1);
+                ctrlDisplay.SetBrightness(100);
+                ctrlDisplay.SetSetCommand(1);
                 Device.SetDisplaySettings(ctrlDisplay);
             }
 
@@ -229,9 +228,9 @@ namespace Obvodex.Epic.Net
             // 320x240 pad. Buttons and lines are laid over it.
             RegionContainer ink = new RegionContainer();
             ink.SetNumber( (byte)ButtonRegion.InkRegion );
-            ink.SetX1((ushort)0);
+            ink.SetX1(0);
             ink.SetX2((ushort)(this.displayInfo.GetWidth() - 1));
-            ink.SetY1((ushort)0);
+            ink.SetY1(0);
             ink.SetY2((ushort)(this.displayInfo.GetHeight() - 1));
             ink.SetVisible( true );
             ink.SetColorBackground( Color.White );
@@ -311,7 +310,7 @@ namespace Obvodex.Epic.Net
                     prevButton
                 })
                 {
-                    button.SetY1((ushort)0);
+                    button.SetY1(0);
                     // Each button is 1.75 text heights tall, so 16-pixel text gives a height of
                     // 28.
                     button.SetY2((ushort)(displayInfo.GetTextHeight() + (displayInfo.GetTextHeight() / 4d * 3d)));

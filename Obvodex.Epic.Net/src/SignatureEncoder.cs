@@ -33,7 +33,7 @@ namespace Obvodex.Epic.Net {
 			var end = str.Length >= 255 ? 255 : str.Length;
 			uint key = 0;
 			for (int i = 0; i < end; ++i) {
-				key += (uint)str[i];
+				key += str[i];
 			}
 			return key;
 		}

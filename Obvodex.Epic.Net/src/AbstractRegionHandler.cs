@@ -255,12 +255,12 @@ namespace Obvodex.Epic.Net
         {
             // The source is drawn shifted by (-x, -y), so source pixel (x, y) lands at (0, 0). Any
             // part of the slice outside the source stays transparent.
-            var rv = new Bitmap(width, height);
-            using (var g = Graphics.FromImage(rv))
+            var slice = new Bitmap(width, height);
+            using (var g = Graphics.FromImage(slice))
             {
                 g.DrawImage(source, -x, -y);
             }
-            return rv;
+            return slice;
         }
 
         /// <summary>

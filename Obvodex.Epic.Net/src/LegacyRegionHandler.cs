@@ -562,12 +562,12 @@ namespace Obvodex.Epic.Net
 
             Device.SetRunMode(Device.RunMode.Idle);
 
-            var deviceInfo = Device.GetDisplayInfo();
+            var display = Device.GetDisplayInfo();
             var txt = RegistryConfig.GraffitiBlockerText;
 
             // A reported height of 0 means the size cannot be read, so 240x64 is assumed and the
             // text is centred from its top-left corner.
-            if (deviceInfo.GetHeight() == 0)
+            if (display.GetHeight() == 0)
             {
                 /*
                 IEp100 is an edge case in the fact that we can't read the device width/height directly,
@@ -575,16 +575,16 @@ namespace Obvodex.Epic.Net
                 the width/height to 240 x 64, which reapresents the default size of the display
                 of the IEp100 device.
                 */
-                var width = (uint) (240 - Device.GetTextWidth(txt))/2;
-                var height = (uint) (64 - Device.GetTextHeight(txt))/2;
-                Device.DrawText(txt, width, height, Device.DeviceTextAlign.Left, false);
+                var x = (uint) (240 - Device.GetTextWidth(txt))/2;
+                var y = (uint) (64 - Device.GetTextHeight(txt))/2;
+                Device.DrawText(txt, x, y, Device.DeviceTextAlign.Left, false);
             }
             else
             {
-                var height = (uint)(deviceInfo.GetHeight() - Device.GetTextHeight(txt)) / 2;
+                var y = (uint)(display.GetHeight() - Device.GetTextHeight(txt)) / 2;
                 // In this branch x is the screen's horizontal midpoint, not the text's left edge,
                 // and a different alignment argument is passed.
-                Device.DrawText(txt, (uint)deviceInfo.GetWidth() / 2, height, Device.DeviceTextAlign.Center, false);
+                Device.DrawText(txt, (uint)display.GetWidth() / 2, y, Device.DeviceTextAlign.Center, false);
             }
         }
 

@@ -266,23 +266,23 @@ namespace Obvodex.Epic.Net
                 // that is 7 * 8 = 56 pixels. Buttons are placed right to left, 2 pixels from the
                 // right edge and one character apart. On a 320-wide pad the left edges are 262,
                 // 198, 134 and 70.
-                int widthDoubleWidth = ("Accept".Length + 1) * displayInfo.GetTextWidth();
-                int left = displayInfo.GetWidth() - widthDoubleWidth - 2;
-                int left2 = left - widthDoubleWidth - displayInfo.GetTextWidth();
-                int left3 = left2 - widthDoubleWidth - displayInfo.GetTextWidth();
-                int left4 = left3 - widthDoubleWidth - displayInfo.GetTextWidth();
+                int buttonWidth = ("Accept".Length + 1) * displayInfo.GetTextWidth();
+                int xPosAccept = displayInfo.GetWidth() - buttonWidth - 2;
+                int xPosClear = xPosAccept - buttonWidth - displayInfo.GetTextWidth();
+                int xPosNext = xPosClear - buttonWidth - displayInfo.GetTextWidth();
+                int xPosPrevious = xPosNext - buttonWidth - displayInfo.GetTextWidth();
 
                 // Create buttons
                 RegionButton acceptButton = new RegionButton();
                 acceptButton.SetNumber((byte)ButtonRegion.AcceptRegion);
-                acceptButton.SetX1((ushort)left);
+                acceptButton.SetX1((ushort)xPosAccept);
                 acceptButton.SetCaption("Accept");
                 regions[ButtonRegion.AcceptRegion] = acceptButton;
                 regionTaint[ButtonRegion.AcceptRegion] = true;
 
                 RegionButton clearButton = new RegionButton();
                 clearButton.SetNumber((byte)ButtonRegion.ClearRegion);
-                clearButton.SetX1((ushort)left2);
+                clearButton.SetX1((ushort)xPosClear);
                 clearButton.SetClearOnSelect(true);
                 clearButton.SetCaption("Clear");
                 regions[ButtonRegion.ClearRegion] = clearButton;
@@ -290,14 +290,14 @@ namespace Obvodex.Epic.Net
 
                 RegionButton nextButton = new RegionButton();
                 nextButton.SetNumber((byte)ButtonRegion.NextRegion);
-                nextButton.SetX1((ushort)left3);
+                nextButton.SetX1((ushort)xPosNext);
                 nextButton.SetCaption("Next");
                 regions[ButtonRegion.NextRegion] = nextButton;
                 regionTaint[ButtonRegion.NextRegion] = true;
 
                 RegionButton prevButton = new RegionButton();
                 prevButton.SetNumber((byte)ButtonRegion.PreviousRegion);
-                prevButton.SetX1((ushort)left4);
+                prevButton.SetX1((ushort)xPosPrevious);
                 prevButton.SetCaption("Prev");
                 regions[ButtonRegion.PreviousRegion] = prevButton;
                 regionTaint[ButtonRegion.PreviousRegion] = true;
@@ -314,7 +314,7 @@ namespace Obvodex.Epic.Net
                     // Each button is 1.75 text heights tall, so 16-pixel text gives a height of
                     // 28.
                     button.SetY2((ushort)(displayInfo.GetTextHeight() + (displayInfo.GetTextHeight() / 4d * 3d)));
-                    button.SetX2((ushort)(button.GetX1() + widthDoubleWidth));
+                    button.SetX2((ushort)(button.GetX1() + buttonWidth));
                     button.SetColorBackground(Color.White);
                     button.SetColorForeground(Color.Black);
                     button.SetVisible(true);
@@ -583,8 +583,8 @@ namespace Obvodex.Epic.Net
 
             Display display = this.Device.GetDisplayInfo();
             string text = RegistryConfig.GraffitiBlockerText;
-            uint num = (uint) ( display.GetHeight() - (int) this.Device.GetTextHeight( text ) ) / 2u;
-            this.Device.DrawText( text, (uint) display.GetWidth() / 2u, num, Device.DeviceTextAlign.Center, false );
+            uint y = (uint) ( display.GetHeight() - (int) this.Device.GetTextHeight( text ) ) / 2u;
+            this.Device.DrawText( text, (uint) display.GetWidth() / 2u, y, Device.DeviceTextAlign.Center, false );
         }
     }
 }

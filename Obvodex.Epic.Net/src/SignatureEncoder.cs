@@ -183,10 +183,10 @@ namespace Obvodex.Epic.Net {
 		}
 
 		internal static byte[] Encrypt(byte[] key, byte[] iv, byte[] input) {
-			using (TripleDESCryptoServiceProvider dec = new TripleDESCryptoServiceProvider()) {
-				using (var encryptor = dec.CreateWeakEncryptor(key, iv)) {
-					dec.Mode = CipherMode.CBC;
-					dec.Padding = PaddingMode.PKCS7;
+			using (TripleDESCryptoServiceProvider enc = new TripleDESCryptoServiceProvider()) {
+				using (var encryptor = enc.CreateWeakEncryptor(key, iv)) {
+					enc.Mode = CipherMode.CBC;
+					enc.Padding = PaddingMode.PKCS7;
 					var block = encryptor.TransformFinalBlock(input, 0, input.Length);
 					var retval = new byte[iv.Length + block.Length];
 					Array.Copy(iv, retval, iv.Length);

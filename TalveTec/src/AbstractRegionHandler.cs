@@ -2,8 +2,6 @@ using ZenroNor;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.IO;
 using System.Reflection;
 using System.Text;
 

@@ -11,7 +11,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using log4net;
 using Epic.ESignature.Interfaces;
-using Newtonsoft.Json;
 using ZenroNor;
 using Version = ZenroNor.Version;
 
